@@ -1,0 +1,14 @@
+namespace Rendatro.Messaging.R_WLC_X.DB
+{
+    namespace Rendatro.Messaging.R_WLC_X.DB.WLC
+    {
+        /// <summary>
+        /// Table id's for scales' model WLC.
+        /// </summary>
+        public enum TableId
+        {
+            /// <summary>Alibi memory table.</summary>
+            Alibi = 0x04,
+        }
+    }
+}
