@@ -188,6 +188,19 @@ namespace Rendatro.Messaging2
 			return new Buffer(this);
 		}
 
+		/// <summary>
+		/// No header and no checksum: the packet is the message itself.
+		/// </summary>
+		protected override TransportPacket OwnPackMessage(byte[] message)
+		{
+			return new Packet(this, message);
+		}
+
+		protected override TransportPacket OwnMakePacket(byte[] packet, int index, int count)
+		{
+			return new Packet(this, packet.CopyBytesInternal(index, count));
+		}
+
 		#endregion
 
 	}

@@ -190,7 +190,7 @@ namespace Rendatro.Streams
 
             IAsyncResult async;
             async = this.socket.BeginConnect(this.Host, this.Port, null, null);
-            this.UpdateState(Rendatro.CommunicationState.Opening, (Exception)null, false);
+            this.UpdateState(CommunicationState.Opening, (Exception)null, false);
             SpinWait spinner = new SpinWait();
             spinner.SpinOnce();
 
@@ -211,7 +211,7 @@ namespace Rendatro.Streams
                         catch (OperationCanceledException e)
                         {
                             this.socket.Close();
-                            this.UpdateState(Rendatro.CommunicationState.Faulted, e, false);
+                            this.UpdateState(CommunicationState.Faulted, e, false);
                             throw;
                         }
                     }
@@ -254,7 +254,7 @@ namespace Rendatro.Streams
                 try { throw new SocketException(10060); }
                 catch (Exception e)
                 {
-                    this.UpdateState(Rendatro.CommunicationState.Faulted, e, false);
+                    this.UpdateState(CommunicationState.Faulted, e, false);
                     throw;
                 }
             }
@@ -285,7 +285,7 @@ namespace Rendatro.Streams
             }
             catch (Exception ex)
             {
-                this.UpdateState(Rendatro.CommunicationState.Faulted, ex, false);
+                this.UpdateState(CommunicationState.Faulted, ex, false);
                 throw;
             }
         }
@@ -307,7 +307,7 @@ namespace Rendatro.Streams
 
             try
             {
-                this.UpdateState(Rendatro.CommunicationState.Closing, (Exception)null, false);
+                this.UpdateState(CommunicationState.Closing, (Exception)null, false);
                 // _doDisconnect is cleared after a WouldBlock read; in that case the socket is
                 // closed instead of disconnected.
                 if (this._doDisconnect)
@@ -317,7 +317,7 @@ namespace Rendatro.Streams
             }
             catch { }
             // Shutdown errors are ignored above, so the state always ends as Closed.
-            this.UpdateState(Rendatro.CommunicationState.Closed, (Exception)null, false);
+            this.UpdateState(CommunicationState.Closed, (Exception)null, false);
         }
 
         public override int Available
@@ -391,7 +391,7 @@ namespace Rendatro.Streams
             }
             catch (Exception e)
             {
-                this.UpdateState(Rendatro.CommunicationState.Faulted, e, false);
+                this.UpdateState(CommunicationState.Faulted, e, false);
                 throw;
             }
         }
@@ -408,7 +408,7 @@ namespace Rendatro.Streams
             }
             catch (Exception e)
             {
-                this.UpdateState(Rendatro.CommunicationState.Faulted, e, false);
+                this.UpdateState(CommunicationState.Faulted, e, false);
                 throw;
             }
         }
@@ -426,7 +426,7 @@ namespace Rendatro.Streams
             }
             catch (Exception e)
             {
-                this.UpdateState(Rendatro.CommunicationState.Faulted, e, false);
+                this.UpdateState(CommunicationState.Faulted, e, false);
                 throw;
             }
         }

@@ -23,7 +23,7 @@ namespace System
             if (value == null) throw new ArgumentNullException("value");
             // The window checked is value.Length bytes from startIndex, so the pattern must fit in
             // the array.
-            ExceptionHelper.Validate(array, startIndex, value.Length, allowZeroLen: true);
+            ExceptionHelper.Validate(array, startIndex, value.Length);
             return StartsWithInternal(array, startIndex, value);
         }
 
@@ -125,7 +125,7 @@ namespace System
 
         public static int IndexOf(this byte[] array, int startIndex, int count, byte[] value)
         {
-            ExceptionHelper.Validate(array, startIndex, count, allowZeroLen: true);
+            ExceptionHelper.Validate(array, startIndex, count);
             if (value == null) throw new ArgumentNullException("value");
             // The same -1 rules apply, measured against the count window rather than the whole
             // array.

@@ -1,5 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Diagnostics.Contracts;
+using JetBrains.Annotations;
+using PureAttribute = System.Diagnostics.Contracts.PureAttribute;
 using System.Diagnostics;
 using Rendatro.Utility;
 

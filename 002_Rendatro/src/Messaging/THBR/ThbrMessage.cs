@@ -1,7 +1,7 @@
+using System;
 using System.IO;
 using Rendatro.Messaging.Core;
 using Rendatro.Messaging.THB;
-using Rendatro.Messaging.Communication;
 using Rendatro.Utility;
 
 namespace Rendatro.Messaging.THBR

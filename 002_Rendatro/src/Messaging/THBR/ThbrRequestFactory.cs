@@ -1,7 +1,6 @@
 using System;
 using Rendatro.Messaging.Core;
 using Rendatro.Messaging.THB;
-using Rendatro.Messaging.Communication;
 
 namespace Rendatro.Messaging.THBR
 {

@@ -1,6 +1,5 @@
 using Rendatro.Messaging.Core;
 using Rendatro.Messaging.THB;
-using Rendatro.Messaging.Communication;
 using Rendatro.Utility;
 using System;
 

@@ -1,3 +1,4 @@
+using System;
 using Rendatro.Messaging.Core;
 using System.IO;
 

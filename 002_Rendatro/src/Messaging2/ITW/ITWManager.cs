@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using Rendatro.Mac;
 
 using Rendatro.Utility;
 using Rendatro.Localization;

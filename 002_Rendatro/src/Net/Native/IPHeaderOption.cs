@@ -6,6 +6,7 @@ namespace Rendatro.Net.Native
 	// IP options as specified by the IP standards
 	public enum IPOption : byte
 	{
+		EndOfOptions = 0,
 		/// <summary>
 		/// These are full type bytes whose high bit is the copy flag, so 131 is 0x80 | 3.
 		/// </summary>

@@ -2,7 +2,7 @@ using System.Runtime.CompilerServices;
 using System.Diagnostics.Contracts;
 using System.Collections;
 
-namespace System.Collections
+namespace System
 {    
     /// <summary>
     /// Provides a set of extension methods that operate over the ICollection object.

@@ -3,6 +3,7 @@ using System;
 
 
 using System.IO;
+using Rendatro.Messaging.Y2.DB;
 
 namespace Rendatro.Devices.PUE7.Database
 {

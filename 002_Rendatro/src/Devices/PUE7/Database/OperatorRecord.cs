@@ -1,4 +1,5 @@
 using System.IO;
+using Rendatro.Messaging.Y2.DB;
 
 namespace Rendatro.Devices.PUE7.Database
 {

@@ -162,6 +162,63 @@ namespace Rendatro.Devices.PUE7.Database {
 
         NoUnit = (byte)(255),
     }
+
+    /// <summary>
+    /// Extended KTP control status: the low bits are those of EStatusKontroliKTP, so the one-byte
+    /// status casts into it unchanged.
+    /// </summary>
+    public enum EStatusKontroliKTPEx : uint {
+        OK = 0,
+        ErrorT1 = 1,
+        ErrorT2 = 2,
+        ErrorAvg = 4,
+        ErrorInterrupted = 8,
+    }
+    /// <summary>
+    /// Class of a mass standard, as read from its record byte.
+    /// </summary>
+    public enum EKlasaWzorca : byte {
+        Unset = 0,
+    }
+    /// <summary>
+    /// Comparator method, as read from its record byte.
+    /// </summary>
+    public enum EKomparatorMetoda : byte {
+    }
+    /// <summary>
+    /// Comparison status, as read from its record byte.
+    /// </summary>
+    public enum EStatusKomparacji : byte {
+    }
+    /// <summary>
+    /// DbResponseState as a database response reports it, plus EX_NULL for no response, as
+    /// SynchResponseState extends ResponseState.
+    /// </summary>
+    public enum DatabaseResponseState : int {
+        OK = 0,
+        DBaseRecordNotExists = -1,
+        DBaseRecordExists = -2,
+        DBaseCommandCanNotBeExecutedOnThisTypeOfDatabase = -3,
+        DBaseRecordMayNotHaveIdEqualToZero = -4,
+        DBaseRecordIsNoLongerInDatabase = -5,
+        CommandUnrecognized = -100,
+        ToFewParameters = -101,
+        InvalidParameter = -102,
+        CommandCanNotBeExecuted = -103,
+        EX_NULL = -9876,
+    }
+}
+
+namespace Rendatro.Devices.PUE7 {
+
+    /// <summary>
+    /// Command group in the first field of a PUE7 frame; the values are those of Y2MessageSubclass.
+    /// </summary>
+    public enum CommandGroup : int {
+        Basic = 0,
+        Database = 2,
+        Sync = 3,
+    }
 }
 
 namespace Rendatro.Devices.PUE7.Synchronizer {
@@ -908,6 +965,11 @@ namespace Rendatro.Messaging2.Core {
     /// <summary>
     /// IsMatch is only meaningful when MessageSupportMatching is true.
     /// </summary>
+    /// <summary>
+    /// Marks a message class of the Messaging2 layer.
+    /// </summary>
+    public interface IMessage {
+    }
     public interface IMessageProvider<TMessage> {
         TMessage MessageFromBinary(ArraySegment<byte> messageContent);
         ArraySegment<byte> MessageToBinary(TMessage message);
@@ -945,6 +1007,10 @@ namespace Rendatro.Messaging2.ITW {
     public interface IButton :Rendatro.Messaging2.ITW.IControl, IElement {
         
         event System.EventHandler Click;
+    }
+    public interface IControl : IElement, IText, IVisible, IEnabled {
+    }
+    public interface IDesktop : IWindow {
     }
     public interface IElement : ISize, ILocation {
         
@@ -1015,36 +1081,6 @@ namespace Rendatro.Net.Native {
     using System;
     using System.Text;
     
-    public interface IPHeaderOption {
-
-        IPOption Option { get; }
-
-        int Length { get; }
-
-        byte[] GetBytes();
-
-        byte[] GetInternalBuffer();
-
-        void ToString(StringBuilder sb);
-    }
-    /// <summary>
-    /// The RFC 791 option-type byte including its copy flag and class bits. For example, 131 = 0x80
-    /// (copy) | option 3, and 68 = class 2 | option 4.
-    /// </summary>
-    public enum IPOption : byte {
-
-        EndOfOptions = (byte)(0),
-
-        RecordRoute = (byte)(7),
-
-        Timestamp = (byte)(68),
-
-        IPTraceroute = (byte)(82),
-
-        LooseSourceRoute = (byte)(131),
-
-        StrictSourceRoute = (byte)(137),
-    }
     /// <summary>
     /// Value 0 or 1 only. It must still be shifted to its own bit of the type-of-service byte.
     /// </summary>
@@ -1181,117 +1217,6 @@ namespace Rendatro.Streams {
     }
     public delegate void StateChangedSinkDelegate(ManagedStream stream);
     public delegate void StreamExceptionDelegate(ManagedStream sender, Exception exception);
-}
-namespace Rendatro.Traffic {
-    using System;
-    using System.IO;
-
-    using Rendatro.Traffic.Core;
-
-    public delegate void FrameCorruptedEventHandler(string corrupted, Frame frame);
-    /// <summary>
-    /// 0-4 match Rendatro.Streaming.FrameError. Code 5 is named Address here and DeviceAddress
-    /// there, and 6-13 exist only here.
-    /// </summary>
-    public enum FrameError : int {
-        ArgumentIsNull = 0,
-        OutOfRange = 1,
-        EndOfFrame = 2,
-        Direction = 3,
-        CheckSum = 4,
-        Address = 5,
-        ContentEncoding = 6,
-        ResponseState = 7,
-        Separator = 8,
-        State = 9,
-        ReadOnly = 10,
-        Base64Formatting = 11,
-        HexFormatting = 12,
-        Conversion = 13,
-    }
-    /// <summary>
-    /// A handler sets handled to true to claim the frame. Since the value is passed by reference, a
-    /// later handler sees the earlier result.
-    /// </summary>
-    public delegate void FrameHandlingEventHandler(Frame frame, ref bool handled);
-    /// <summary>
-    /// Setting allow to false refuses the growth from pendingLength to requireLength. The handler
-    /// decides by writing the ref parameter.
-    /// </summary>
-    public delegate void InBufferLengthLimitEventHandler(int requireLength, int pendingLength, ref bool allow);
-
-    public delegate bool StreamIOHandler(byte[] buffer);
-
-}
-
-namespace Rendatro.Traffic.Core {
-    using System;
-    using System.IO;
-
-    /// <summary>
-    /// Marked [Flags], but ResponseTimeout (3) equals RequestNoSent|NoResponse, so a bit test for
-    /// either flag also matches ResponseTimeout. Compare values for equality instead.
-    /// </summary>
-    [Flags()]
-    public enum ContextStates :int {
-        Unknown = 0,
-        RequestNoSent = 1,
-        NoResponse = 2,
-        ResponseTimeout = 3,
-    }
-    public enum EncodingType : byte {
-
-        None = (byte)(0),
-
-        BasicBase64 = (byte)(1),
-
-        BinaryBase64 = (byte)(2),
-    }
-
-    /// <summary>
-    /// Request/Response are 0/1 here and 6/7 in Rendatro.Streaming.FrameDirection. The two enums
-    /// must not be cast into one another.
-    /// </summary>
-    public enum FrameDirection : byte {
-
-        Request = (byte)(0),
-
-        Response = (byte)(1),
-    }
-
-    public interface IConverter<BaseType> {
-
-        TResult Cast<TResult>()where TResult: BaseType, new();
-
-        TResult TryCast<TResult>() where TResult : BaseType, new();
-    }
-    public interface ISetResponse {
-        ContextStates SetResponse(long address, Header header, State state);
-        ContextStates SetResponse(long address, Header header, State state, BodyContent body);
-    }
-    public enum ResponseState : long {
-
-        Success = 0,
-
-        OperationNotExecute = -1,
-
-        HeaderNotSupported = -2,
-
-        InvalidHeader = -3,
-
-        InvalidBody = -4,
-
-        BodyCorrupted = -5,
-
-        BodyRequired = -6,
-
-        /// <summary>
-        /// Equals int.MinValue, although the underlying type is long, so it survives a narrowing to
-        /// int.
-        /// </summary>
-        NoResponse = -2147483648,
-
-    }
 }
 namespace Rendatro.WinServices {
     using System;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Rendatro.Messaging.Y2.DB;
 using Rendatro.Streaming;
 
 namespace Rendatro.Devices.PUE7.Database

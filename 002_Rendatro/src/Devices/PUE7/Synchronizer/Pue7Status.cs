@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using Rendatro.Devices.PUE7.Database;
-using Rendatro.Devices.PUE7.Display;
+using ELandrynki = Rendatro.Messaging.Y2.DB.ELandrynki;
 using Rendatro.Streaming;
 
 namespace Rendatro.Devices.PUE7.Synchronizer
