@@ -11,13 +11,12 @@ namespace Rendatro.Devices.PUE7.Database
         }
 
         /// <summary>
-        /// Null is rejected; the response-direction check builds a FrameException without throwing
-        /// it.
+        /// Null is rejected, and so is a frame that is not a response (FrameException).
         /// </summary>
         public DatabaseResponse(RendatroFrame response)
         {
             if (response == null) throw new ArgumentNullException("response");
-            if (response.AsResponse == null) new FrameException(FrameError.Direction, "require response frame");
+            if (response.AsResponse == null) throw new FrameException(FrameError.Direction, "require response frame");
 
             Base = response;
         }
