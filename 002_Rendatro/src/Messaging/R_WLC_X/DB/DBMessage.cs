@@ -26,10 +26,10 @@ namespace Rendatro.Messaging.R_WLC_X.DB
         {
             base.Deserialize(content);
 
-            // Table and action come from the first two data fields; base.Deserialize must have
-            // filled Data.
-            Table = EnumConvert<int>.ToEnum(Data[0]);
-            Action = EnumConvert<TableAction>.ToEnum(Data[1]);
+            // Table and action follow the subclass field "2" (see CreateRequest); base.Deserialize
+            // must have filled Data.
+            Table = int.Parse(Data[1]);
+            Action = EnumConvert<TableAction>.ToEnum(Data[2]);
         }
 
         public static DBMessage CreateRequest(byte address, int table, TableAction action, params string[] args)
