@@ -33,8 +33,8 @@ namespace Rendatro.Messaging2
 
 
         /// <summary>
-        /// Stop cancels whatever source this field holds when it is called. ServiceProcess stores a
-        /// new source here when it starts.
+        /// Stop cancels whatever source this field holds when it is called. Run stores a new source
+        /// here before it starts the task.
         /// </summary>
         private CancellationTokenSource m_canceller = new CancellationTokenSource();
         private ManagedStream m_stream;
@@ -232,7 +232,6 @@ namespace Rendatro.Messaging2
         {
             int read_bytes = 0;
             Exception buffer_ex = null;
-            m_canceller = new CancellationTokenSource();
             CancellationToken canceller = m_canceller.Token;
             // A single Read takes at most 8192 bytes. Anything beyond that is read on the next
             // pass.
@@ -325,6 +324,7 @@ namespace Rendatro.Messaging2
             m_buffer = m_protocol.CreateBuffer();
             m_buffer.RegisterConsumer(PacketReceived);
             // Uruchomienie usługi.
+            m_canceller = new CancellationTokenSource();
             m_serviceTask = new Task(ServiceProcess,
                 m_canceller.Token,
                 TaskCreationOptions.LongRunning);

@@ -380,9 +380,9 @@ namespace Rendatro.Messaging2
 
 		internal Packet PackMessageCore(byte[] message)
 		{
-			// Example: a 65535-byte message gives a 65539-byte frame, which passes because
-			// MaxPacketSize is 65540. Larger messages would not fit in the 16-bit length.
-			if (message.Length + 4 > MaxPacketSize)
+			// The length field has 16 bits, so the largest message is 65535 bytes (a 65539-byte
+			// frame); a longer one is rejected.
+			if (message.Length > 0xFFFF)
 			{
 				throw new PacketException(PacketErrors.PacketSizeTooLong, "Packet length is larger than MaxPacketSize: " + MaxPacketSize.ToString());
 			}
