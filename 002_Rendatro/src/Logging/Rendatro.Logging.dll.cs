@@ -169,7 +169,7 @@ namespace Rendatro.Logging
 			{
 				Entries.Enqueue(builder.ToString());
 				// Wakes the dispatch thread if it is blocked in Monitor.Wait on the same object.
-				Monitor.PulseAll(Entries);
+				Monitor.PulseAll(Entries.SyncRoot);
 			}
 		}
 
@@ -216,7 +216,7 @@ namespace Rendatro.Logging
 			{
 				// Wakes the waiting dispatcher so it sees alive == false, drains what is left and
 				// exits.
-				Monitor.PulseAll(Entries);
+				Monitor.PulseAll(Entries.SyncRoot);
 			}
 
 			// Polls until DispatchEntries clears dispatch on its way out. This returns only after
@@ -251,11 +251,11 @@ namespace Rendatro.Logging
 
 				if (alive == true && Entries.Count == 0)
 				{
-					// Count is checked again under the lock; an entry enqueued after the outer
-					// check would otherwise be followed by a wait with no pulse to come.
+					// alive and Count are checked again under the lock; a Stop or an entry after the
+					// outer check would otherwise be followed by a wait with no pulse to come.
 					lock (Entries.SyncRoot)					
-						if (Entries.Count == 0)
-							Monitor.Wait(Entries);
+						if (alive && Entries.Count == 0)
+							Monitor.Wait(Entries.SyncRoot);
 				}
 				
 			}
@@ -384,6 +384,8 @@ namespace Rendatro.Logging
 
 			if (writer != null)
 				writer.Close();
+			// The next WriteOut after a Start opens a new writer.
+			writer = null;
 		}
 
 		#endregion
