@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using System.Threading.Tasks;
+using Rendatro.Asynchrony;
+using Rendatro.Threading;
+using Xunit;
+
+namespace Rendatro.Tests
+{
+    public class ThreadingTests
+    {
+        // L10: a ThreadQueue with one active thread starts the next item only when the last one ended.
+        [Fact]
+        public void ThreadQueue_RunsQueuedWorkInOrderWithinTheActiveLimit()
+        {
+            var queue = new ThreadQueue(1);
+            var order = new ConcurrentQueue<string>();
+            var release = new ManualResetEventSlim();
+            var done = new CountdownEvent(2);
+            queue.QueueUserWorkItem(() => { order.Enqueue("a"); release.Wait(5000); order.Enqueue("a end"); done.Signal(); });
+            queue.QueueUserWorkItem(s => { order.Enqueue((string)s); done.Signal(); }, "b");
+
+            Thread.Sleep(100);
+            Assert.Equal(new[] { "a" }, order.ToArray());
+            release.Set();
+            Assert.True(done.Wait(5000));
+            Assert.Equal(new[] { "a", "a end", "b" }, order.ToArray());
+            Assert.Throws<ArgumentOutOfRangeException>(() => queue.MaxActiveThreads = 0);
+        }
+
+        // A throwing action drops its message, the loop restarts and the fault callback sees it;
+        // messages queued before Complete are still run, later ones are refused.
+        [Fact]
+        public void AsyncAction_GoesOnAfterAFaultAndRefusesPostsAfterComplete()
+        {
+            var seen = new ConcurrentQueue<int>();
+            var faulted = new ManualResetEventSlim();
+            var action = new AsyncAction<int>(i => { if (i == 2) throw new InvalidOperationException(); seen.Enqueue(i); });
+            action.ObserveOnFauled(e => faulted.Set());
+            for (int i = 1; i <= 4; i++) action.Post(i);
+
+            Assert.True(faulted.Wait(5000));
+            SpinWait.SpinUntil(() => seen.Count == 3, 5000);
+            action.Complete();
+            Assert.False(action.Post(5));
+            Assert.True(action.Completion.Wait(5000));
+            Assert.Equal(new[] { 1, 3, 4 }, seen.ToArray());
+        }
+
+        // Start, cancel, timeout and fault outcomes of the task wrappers.
+        [Fact]
+        public void TaskWrappers_ReportRunCancelTimeoutAndFault()
+        {
+            int ran = 0;
+            var wrapper = new TaskAction<int>(i => ran = i, 7);
+            wrapper.StartAndWaitForCompleteExecution();
+            Assert.Equal(7, ran);
+            Assert.Throws<InvalidOperationException>(() => wrapper.Start());
+
+            var cts = new CancellationTokenSource();
+            cts.Cancel();
+            Task cancelled = new TaskThread(() => ran = 0, cts.Token).Start();
+            Task faulted = new TaskThread(() => { throw new FormatException(); }, null).Start();
+            Assert.Throws<AggregateException>(() => cancelled.Wait(5000));
+            Assert.Throws<AggregateException>(() => faulted.Wait(5000));
+            Assert.True(cancelled.IsCanceled && ran == 7);
+            Assert.IsType<FormatException>(faulted.Exception.InnerException);
+
+            var promise = new TaskPromise<string, int>("state");
+            Assert.False(promise.Wait(50));
+            Assert.False(promise.Completion.TrySetResult(1));
+            Assert.Throws<AggregateException>(() => promise.Result);
+
+            var started = new ManualResetEventSlim();
+            var helper = new TaskHelper(token => { started.Set(); token.WaitHandle.WaitOne(5000); });
+            helper.Task.Start();
+            Assert.True(started.Wait(5000));
+            Assert.Equal(TaskStatus.RanToCompletion, helper.CancelAndWaitForCompleted());
+            helper.SetReusable();
+            Assert.Equal(TaskStatus.Canceled, helper.CancelAndWaitForCompleted());
+        }
+
+        // ActionAfter and CancelAfterEx act only when the task is still running at the timeout.
+        [Fact]
+        public void TaskExtensions_ActOnlyOnTimeout()
+        {
+            var gate = new ManualResetEventSlim();
+            var running = Task.Run(() => gate.Wait(5000));
+            var timedOut = new ManualResetEventSlim();
+            running.ActionAfter(50, t => timedOut.Set());
+            var canceller = new CancellationTokenSource();
+            running.CancelAfterEx(50, canceller);
+            Assert.True(timedOut.Wait(5000));
+            Assert.True(canceller.Token.WaitHandle.WaitOne(5000));
+
+            var untouched = new CancellationTokenSource();
+            Task.Delay(10).CancelAfterEx(100, untouched).Wait();
+            Thread.Sleep(200);
+            Assert.False(untouched.IsCancellationRequested);
+            gate.Set();
+        }
+    }
+}
