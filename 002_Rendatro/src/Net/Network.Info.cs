@@ -50,7 +50,7 @@ namespace Rendatro.Net
 			NetMask = IPAddress.Parse( m_subnetMask );
 
 			// The mask is validated before any address is derived from it.
-			NetworkHelper.ValidateSubnetMask( NetMask, false );
+			NetworkHelper.ValidateSubnetMask( NetMask, true );
 
 			Network = NetworkHelper.GetNetworkAddress( Address, NetMask );
 			Broadcast = NetworkHelper.GetBroadcastAddress( Address, NetMask );
@@ -60,7 +60,7 @@ namespace Rendatro.Net
 			// .254 gives 254.
 			AddressRange = ( ( int ) ( NetworkHelper.NetworkToHostOrder( HostMax ) - NetworkHelper.NetworkToHostOrder( HostMin ) ) + 1 );
 			NetClass = GetClassOfIP( Address );
-			NetMaskBits = Convert.ToString( NetMask.Address, 2 ).Length;
+			NetMaskBits = Convert.ToString( NetMask.Address, 2 ).Replace( "0", "" ).Length;
 		}
 
 		private IPAddress[] m_hosts;

@@ -40,7 +40,10 @@ namespace Rendatro.Utility
 
         public static bool ValidateSubnetMask(this IPAddress subnetMask, bool throwIfInvalid = false)
         {
-            if (!Convert.ToString( subnetMask.Address, 2).Contains('0'))
+            // Valid when, in host order, the ones are contiguous from the top: the inverted mask
+            // plus one is then a power of two (0.0.0.0 and 255.255.255.255 included).
+            var inverted = ~subnetMask.NetworkToHostOrder() & 0xffffffffL;
+            if ((inverted & (inverted + 1)) == 0)
                 return true;
 
             if (throwIfInvalid)

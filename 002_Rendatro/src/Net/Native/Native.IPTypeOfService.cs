@@ -23,32 +23,32 @@ namespace Rendatro.Net.Native
             // The value is returned unshifted, so the enum values must sit in the top three bits
             // (0x20, 0x40 ... 0xE0) rather than 0 to 7.
             get { return (ToSPrecedence)(byte)(val & 0xE0); }
-            set { val = (byte)((val & 0x1C) | ((byte)value & 0xE0)); }
+            set { val = (byte)((val & 0x1F) | ((byte)value & 0xE0)); }
         }
 
         /// <summary summary="Bit 3: Delay.">
         /// </summary>
         public ToSDelayLevel Delay
         {
-            // Only 0x10 is tested, so the enum members are expected to be 0 or 0x10.
-            get { return (ToSDelayLevel)(byte)(val & 0x10); }
-            set { var b = val & 0xEC; val = (byte) (b | ((byte) value & 0x10)); }
+            // The enum members are 0 or 1, shifted to and from bit 0x10.
+            get { return (ToSDelayLevel)(byte)((val >> 4) & 1); }
+            set { var b = val & 0xEF; val = (byte) (b | (((byte) value & 1) << 4)); }
         }
 
         /// <summary summary="Bit 4: Throughput.">
         /// </summary>
         public ToSLevel Throughput
         {
-            get { return (ToSLevel)(byte)(val & 0x08); }
-            set { var b = val & 0xF4; val = (byte)(b | ((byte)value & 0x08)); }
+            get { return (ToSLevel)(byte)((val >> 3) & 1); }
+            set { var b = val & 0xF7; val = (byte)(b | (((byte)value & 1) << 3)); }
         }
 
         /// <summary summary="Bit 5: Relibility.">
         /// </summary>
         public ToSLevel Relibility
         {
-            get { return (ToSLevel)(byte)(val & 0x04); }
-            set { var b = val & 0xF8; val = (byte)(b | ((byte)value & 0x04)); }
+            get { return (ToSLevel)(byte)((val >> 2) & 1); }
+            set { var b = val & 0xFB; val = (byte)(b | (((byte)value & 1) << 2)); }
         }
 
         /// <summary>
