@@ -156,7 +156,7 @@ namespace Rendatro.Dynamic
             List<MethodInfo> methods = new List<MethodInfo>();
             var members = ownerType.FindMembers(MemberTypes.Method,
                                                   BindingFlagsAll,
-                                                  Type.FilterName,
+                                                  Type.FilterNameIgnoreCase,
                                                   methodName);
             // FindMembers with BindingFlagsAll also returns private and static overloads, and the
             // name filter ignores case.
@@ -316,9 +316,9 @@ namespace Rendatro.Dynamic
                 {
                     if (mi.ContainsGenericParameters)
                     {
-                        // genericTypes.Length is read without a null check, so binding by plain
-                        // name needs the owner to have no open generic methods under that name.
-                        if (mi.GetGenericArguments().Length == genericTypes.Length &&
+                        // A null genericTypes counts as none, so binding by plain name skips the
+                        // open generic methods under that name.
+                        if (mi.GetGenericArguments().Length == genericTypes.LengthEx() &&
                                 mi.GetParameters().Length == paramTypes.LengthEx())
                         {
                             // MakeGenericMethod throws when the types break the method's
@@ -342,7 +342,7 @@ namespace Rendatro.Dynamic
                 // IsOverloaded decides in SelectMethod whether a single candidate is checked
                 // before the loop.
                 IsOverloaded = _methods.Count > 1;
-                SelectMethod(paramTypes);
+                SelectMethod(paramTypes ?? Type.EmptyTypes);
             }
 
             public MethodInfo Method { get; private set; }
@@ -350,16 +350,8 @@ namespace Rendatro.Dynamic
 
             private void SelectMethod(params Type[] paramTypes)
             {
-                for (int i = 0; i < paramTypes.Length; i++)
-                {
-                    // Every requested type is turned into its by-ref form, so CheckParameters only
-                    // matches ref/out parameters; the caller's array is changed in place.
-                    paramTypes[i] = paramTypes[i].MakeByRefType();
-                }
-
-                // Method is still null at this point, so this check runs before any method is
-                // assigned.
-                if (!IsOverloaded && !CheckParameters(Method, paramTypes))
+                // A single candidate must match too; its mismatch is reported before the loop.
+                if (!IsOverloaded && !CheckParameters(_methods[0], paramTypes))
                 {
                     throw new TargetParameterCountException("ups");
                 }
@@ -388,7 +380,9 @@ namespace Rendatro.Dynamic
                 Type[] tpi = DynamicInvocation.GetParameterTypes(m.GetParameters());
                 for (int i = 0; i < tpi.Length; i++)
                 {
-                    if (tpi[i] != paramTypes[i]) return false;
+                    // A requested type matches a ref/out parameter of that type too.
+                    Type requested = paramTypes[i];
+                    if (!DynamicInvocation.MakeEqualityType(tpi[i], ref requested)) return false;
                 }
                 return true;
             }
