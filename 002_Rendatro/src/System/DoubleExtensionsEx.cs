@@ -69,8 +69,9 @@ namespace System
             try
             {
                 // Invariant rules are tried first, so '.' is always accepted as the decimal point
-                // whatever the thread culture.
-                return double.Parse(value, NumberFormatInfo.InvariantInfo);
+                // whatever the thread culture. Thousands separators are not allowed here, so "1,5"
+                // goes on to the current culture.
+                return double.Parse(value, NumberStyles.Float, NumberFormatInfo.InvariantInfo);
             }
             catch
             {
