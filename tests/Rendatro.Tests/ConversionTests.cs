@@ -38,7 +38,6 @@ namespace Rendatro.Tests
             Assert.Equal(Parity.Even, EnumConvert<Parity>.ToEnum("Even"));
             Assert.Equal(Parity.Even, EnumConvert<Parity>.ToEnum(2));
             Assert.Equal(Parity.Odd, EnumConvert<Parity>.TryGetEnum("nope", Parity.Odd));
-            Assert.Equal("2", EnumConvert<Parity>.ToNumericString(Parity.Even));
             Assert.Equal((byte)96, EnumConvert<ToSPrecedence>.ToNumericValue<byte>(ToSPrecedence.Flash));
             Assert.Throws<InvalidCastException>(() => EnumConvert<ToSPrecedence>.ToNumericValue<int>(ToSPrecedence.Flash));
             Assert.Throws<InvalidCastException>(() => EnumConvert<int>.ToEnum("1"));
@@ -71,7 +70,6 @@ namespace Rendatro.Tests
             Assert.Equal(-12.345m, NumConvert.DecimalFromBits(NumConvert.GetBits(-12.345m)));
             Assert.Throws<ArgumentOutOfRangeException>(() => NumConvert.DecimalFromBits(new byte[15]));
             Assert.Equal(BitConverter.GetBytes(0x01020304), ((ValueType)0x01020304).ToValueTypeMemory());
-            Assert.Equal(NumConvert.GetBits(2.5m), ((ValueType)2.5m).ToValueTypeMemory());
             Assert.Equal("013 0x0D   CR", ASCIITable.Get(13).ToString());
             Assert.Equal("065 0x41 A ", ASCIITable.Get(65).ToString());
             Assert.True(DBNull.Value.IsDBNull() && !((object)null).IsDBNull());

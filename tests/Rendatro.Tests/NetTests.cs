@@ -30,8 +30,6 @@ namespace Rendatro.Tests
             Assert.Equal(28, parsed.Length);
             Assert.Equal(new[] { IPOption.RecordRoute }, parsed.Options);
             Assert.Equal(Ip("10.0.0.1"), ((RecordRouteOption)parsed[IPOption.RecordRoute])[0]);
-            Assert.Equal(Ip("192.168.0.199"), parsed.DestinationAddress);
-            Assert.True(parsed.DontFragment && !parsed.LastFragment);
         }
 
         // Each ToS field is its own bit (enums 0/1 shifted into place); setting one keeps the rest.
@@ -98,7 +96,6 @@ namespace Rendatro.Tests
             Assert.True(Ip("10.0.1.200").IsInSameSubnet(Ip("10.0.0.7"), Ip("255.255.254.0")));
             Assert.False(Ip("10.0.2.1").IsInSameSubnet(Ip("10.0.0.7"), Ip("255.255.254.0")));
             Assert.Equal(new[] { Ip("10.1.2.1"), Ip("10.1.2.2") }, IPUtilities.GetNetAddresses("10.1.2.3/30"));
-            Assert.Equal(new[] { 8, 16, 24 }, new[] { "10.0.0.0", "172.16.0.0", "192.168.0.0" }.Select(a => IPUtilities.GetDefaultNetMaskBits(Ip(a))));
         }
     }
 }

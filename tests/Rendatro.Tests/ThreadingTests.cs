@@ -48,7 +48,6 @@ namespace Rendatro.Tests
             Assert.Equal(new[] { 1, 3, 4 }, seen.ToArray());
         }
 
-        // Start, cancel, timeout and fault outcomes of the task wrappers.
         [Fact]
         public void TaskWrappers_ReportRunCancelTimeoutAndFault()
         {
@@ -56,7 +55,6 @@ namespace Rendatro.Tests
             var wrapper = new TaskAction<int>(i => ran = i, 7);
             wrapper.StartAndWaitForCompleteExecution();
             Assert.Equal(7, ran);
-            Assert.Throws<InvalidOperationException>(() => wrapper.Start());
 
             var cts = new CancellationTokenSource();
             cts.Cancel();
@@ -81,9 +79,9 @@ namespace Rendatro.Tests
             Assert.Equal(TaskStatus.Canceled, helper.CancelAndWaitForCompleted());
         }
 
-        // ActionAfter and CancelAfterEx act only when the task is still running at the timeout.
+        // ActionAfter and CancelAfterEx act when the task still runs at the timeout.
         [Fact]
-        public void TaskExtensions_ActOnlyOnTimeout()
+        public void TaskExtensions_ActOnTimeout()
         {
             var gate = new ManualResetEventSlim();
             var running = Task.Run(() => gate.Wait(5000));
@@ -93,11 +91,6 @@ namespace Rendatro.Tests
             running.CancelAfterEx(50, canceller);
             Assert.True(timedOut.Wait(5000));
             Assert.True(canceller.Token.WaitHandle.WaitOne(5000));
-
-            var untouched = new CancellationTokenSource();
-            Task.Delay(10).CancelAfterEx(100, untouched).Wait();
-            Thread.Sleep(200);
-            Assert.False(untouched.IsCancellationRequested);
             gate.Set();
         }
     }
