@@ -44,7 +44,7 @@ namespace Rendatro.Tests
             SpinWait.SpinUntil(() => seen.Count == 3, 5000);
             action.Complete();
             Assert.False(action.Post(5));
-            Assert.True(action.Completion.Wait(5000));
+            Assert.True(SpinWait.SpinUntil(() => action.Completion.IsCompleted, 5000));
             Assert.Equal(new[] { 1, 3, 4 }, seen.ToArray());
         }
 
