@@ -645,7 +645,8 @@ namespace Rendatro.Streams
                     if (timeoutChecker.Elapsed)
                         throw new TimeoutException("Timeout elapsed of stream reading completion");
 
-                    if (b > 0)
+                    // -1 is the end of the stream, where no CR LF can come any more; NUL is data.
+                    if (b >= 0)
                     {
                         buf[0] = (Byte)(b & 0xFF);
                         sb.Append(encoding.GetString(buf, 0, 1));
@@ -666,6 +667,8 @@ namespace Rendatro.Streams
                         // CR LF ends the line.
                         foundCR = false;
                     }
+                    else
+                        throw new EndOfStreamException("End of stream before CR LF");
                 }
 
                 return sb.ToString();
@@ -698,11 +701,13 @@ namespace Rendatro.Streams
                             "Timeout elapsed of stream reading completion; millisecondsTimeout = " +
                                 millisecondsTimeout + " ms");
 
-                    if (b > 0)
+                    if (b >= 0)
                     {
                         buf[0] = (byte)(b & 0xFF);
-                        string val = sb.ToString();
+                        // The byte just read is part of the text tested, so the read ends on the
+                        // terminator's last byte.
                         sb.Append(Encoding.ASCII.GetString(buf, 0, 1));
+                        string val = sb.ToString();
 
                         if (val.EndsWith(endsWithValue))
                         {
@@ -710,6 +715,8 @@ namespace Rendatro.Streams
                             return valBytes;
                         }
                     }
+                    else
+                        throw new EndOfStreamException("End of stream before " + endsWithValue);
                 }
             }
         }

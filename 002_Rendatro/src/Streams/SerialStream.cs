@@ -200,10 +200,16 @@ namespace Rendatro.Streams
                 throw new ObjectDisposedException("Port not open");
             }
 
-            // After the base stream flush, the driver's output buffer is discarded too, so
-            // anything not yet transmitted is lost.
+            // The base stream flush may return at once (Mono's does nothing), so the driver's
+            // output buffer is waited on until every written byte has gone, within WriteTimeout.
             serialStream.Flush();
-            this.InternalDiscardOutBuffer();
+            var watch = new Rendatro.Utility.TimeoutWatch(serial.WriteTimeout);
+            while (serial.BytesToWrite > 0)
+            {
+                if (watch.Elapsed)
+                    throw new TimeoutException("Serial output not sent within WriteTimeout");
+                System.Threading.Thread.Sleep(1);
+            }
         }
 
         /// <summary>
@@ -324,11 +330,8 @@ namespace Rendatro.Streams
                 throw new ObjectDisposedException("Port not open");
             }
 
-            // Any bytes still queued from earlier writes are dropped, and break state is cleared,
-            // before this buffer is sent. Because there is no timeout exemption here, a write
-            // timeout faults the stream.
-            this.InternalDiscardOutBuffer();
-
+            // Bytes still queued from earlier writes are kept and go out first. Because there is
+            // no timeout exemption here, a write timeout faults the stream.
             try
             {
                 serialStream.Write(buffer, offset, count);
@@ -339,24 +342,6 @@ namespace Rendatro.Streams
                 UpdateState(CommunicationState.Faulted, ex);
                 throw;
             }
-        }
-
-        #endregion
-
-        #region [  PRIVATE METHODS  ]
-
-        /// <summary>
-        /// Failures are ignored so that discarding never stops a Write or Flush that has already
-        /// passed the open check.
-        /// </summary>
-        private void InternalDiscardOutBuffer()
-        {
-            try
-            {
-                serial.DiscardOutBuffer();
-                serial.BreakState = false;
-            }
-            catch { }
         }
 
         #endregion

@@ -336,6 +336,11 @@ namespace Rendatro.Streams
             int bytes = 0;
             try
             {
+                // With a ReadTimeout set, the socket is polled first: a reply that does not come
+                // in time throws TimeoutException and leaves the link Opened.
+                int timeout = this.socket.ReceiveTimeout;
+                if (timeout > 0 && !this.socket.Poll(timeout * 1000, SelectMode.SelectRead))
+                    throw new TimeoutException("No data within ReadTimeout = " + timeout + " ms");
                 bytes = this.socket.Receive(buffer, offset, count, SocketFlags.None);
                 // OnDataRead fires only for non-empty reads. Zero bytes means the peer closed; the
                 // stream is closed and 0 is returned.
@@ -348,8 +353,7 @@ namespace Rendatro.Streams
             }
             catch (TimeoutException)
             {
-                // A timeout set through ReadTimeout surfaces as SocketException, not
-                // TimeoutException, so it faults the stream below.
+                // A timeout is no fault: the stream keeps its state.
                 throw;
             }
             catch (SocketException sExp)
