@@ -404,7 +404,7 @@ namespace Rendatro.Data
 
             // The generated SELECT is used only when the command has no text, letting callers
             // supply their own select for the builder.
-            if (command.CommandText == string.Empty)
+            if (string.IsNullOrEmpty(command.CommandText))
             {
                 command.CommandText = string.Format("SELECT {0} FROM {1}", columns, tableName);
             }

@@ -119,8 +119,7 @@ namespace Rendatro.Data
 		/// </summary>
 		protected void RecognizeProviders()
 		{
-			// The flag is set first, so a failure in the Oracle lookup below still leaves the
-			// defaults in place and stops later retries.
+			// The flag is set first, so recognition runs once.
 			_isProvidersRecognize = true;
 
 			var type = BaseFactory.GetType();
@@ -142,10 +141,19 @@ namespace Rendatro.Data
 				_ParametersNamePrefix = "?";
 			}
 
-			else if (type == DbProviderFactories.GetFactory("Oracle.DataAccess.Client").GetType())
+			else
 			{
-				_ParametrsRequireNames = true;
-				_ParametersNamePrefix = ":";
+				// GetFactory throws while the Oracle provider is not registered; any other factory
+				// (SQLite, for one) then keeps the defaults.
+				try
+				{
+					if (type == DbProviderFactories.GetFactory("Oracle.DataAccess.Client").GetType())
+					{
+						_ParametrsRequireNames = true;
+						_ParametersNamePrefix = ":";
+					}
+				}
+				catch { }
 			}
 		}
 
@@ -308,13 +316,10 @@ namespace Rendatro.Data
 			return dbParameter;
 		}
 
-		/// <summary>
-		/// This overload never assigns ParameterName, so the parameter has no name until the caller
-		/// sets one.
-		/// </summary>
 		public virtual DbParameter CreateParameter(string parameterName, DbType dbType, int size, ParameterDirection direction, bool isNullable, string sourceColumn, DataRowVersion sourceVersion, object value)
 		{
 			var dbParameter = CreateParameter();
+			dbParameter.ParameterName = parameterName;
 			dbParameter.DbType = dbType;
 			dbParameter.Size = size;
 			dbParameter.Direction = direction;
