@@ -52,12 +52,17 @@ namespace Rendatro.Configuration
         #region constructors ================================================
 
         /// <summary>
-        /// Setting SaveOnExit here also attaches the copy to Application.ApplicationExit when the
-        /// source had saving on exit enabled.
+        /// Copies every section and value. Setting SaveOnExit here also attaches the copy to
+        /// Application.ApplicationExit when the source had saving on exit enabled.
         /// </summary>
         protected internal NetIni(NetIni ini)
         {
             Path = ini.Path;
+            foreach (var source in ini.GetSections())
+            {
+                var copy = EnsureSection(source.Name);
+                foreach (var pair in source) copy[pair.Key] = pair.Value;
+            }
             SaveOnExit = ini.SaveOnExit;
             DefaultValue = ini.DefaultValue;
             isChanged = false;
@@ -101,7 +106,9 @@ namespace Rendatro.Configuration
             IniSection section = null;
             foreach (var itemLine in lines)
             {
-                line = IniEncoding.DecodeLine(itemLine);
+                // Lines are split while still encoded and decoded piece by piece, so an encoded
+                // '=' or bracket stays in its name or value.
+                line = itemLine.Trim();
                 switch (IniEncoding.CheckLine(line))
                 {
                     case IniEncoding.LineType.Section:
@@ -110,7 +117,7 @@ namespace Rendatro.Configuration
                         {
                             break;
                         }
-                        line = line.Substring(1, line.Length - 2);
+                        line = IniEncoding.DecodeLine(line.Substring(1, line.Length - 2));
                         section = EnsureSection(line);
                         break;
                     case IniEncoding.LineType.Key:
@@ -122,7 +129,7 @@ namespace Rendatro.Configuration
                         // CheckLine returns Key only when splitting on '=' leaves at least two
                         // non-empty parts, so keyvalue[1] exists.
                         var keyvalue = line.Split(new[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
-                        section[keyvalue[0].Trim()] = keyvalue[1].Trim();
+                        section[IniEncoding.DecodeLine(keyvalue[0])] = IniEncoding.DecodeLine(keyvalue[1]);
                         break;
                     case IniEncoding.LineType.Comment:
                         break;
