@@ -122,9 +122,9 @@ namespace Rendatro.Localization
             string[] keyValue = null;
             foreach (var line in lines)
             {
-                // Only the first two pieces are kept, so a value that contains " = " loses
-                // everything after it; lines without the separator are skipped.
-                keyValue = line.Split(" = ", StringSplitOptions.None);
+                // Split at the first " = " only, so a value may hold " = " itself; lines without
+                // the separator are skipped.
+                keyValue = line.Split(new[] { " = " }, 2, StringSplitOptions.None);
                 if (keyValue.Length < 2) continue;
                 dict[keyValue[0].Trim()] = keyValue[1].Trim();
             }

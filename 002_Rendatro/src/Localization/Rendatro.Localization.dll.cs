@@ -199,11 +199,12 @@ namespace Rendatro.Localization
 		}
 
 		/// <summary>
-		/// translateText is not used, and the form's own caption is not translated; only its child
-		/// controls are.
+		/// Translates the child controls, and the form's own caption when translateText is true.
 		/// </summary>
 		public static void Localize(Form form, bool translateText = false)
 		{
+			if (translateText)
+				LocalizeControl(form);
 			Localize(form.Controls);
 		}
 
