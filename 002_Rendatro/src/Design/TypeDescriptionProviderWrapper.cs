@@ -254,9 +254,13 @@ namespace Rendatro.Design
 
         #region Public methods ===============================================
 
+        /// <summary>
+        /// The parent's attributes with newAttributes added; one of the same type replaces the
+        /// parent's.
+        /// </summary>
         public AttributeCollection GetAttributes()
         {
-            return parent.GetAttributes();
+            return AttributeCollection.FromExisting(parent.GetAttributes(), newAttributes);
         }
 
         public string GetClassName()

@@ -134,9 +134,9 @@ namespace Rendatro.Localization
             /// </summary>
             public void UncheckAll()
             {
-                // Changing check state while enumerating CheckedIndices modifies the collection
-                // being enumerated.
-                foreach (int i in CheckedIndices)
+                // A copy of the indices is walked, because unchecking an item changes
+                // CheckedIndices.
+                foreach (int i in new System.Collections.ArrayList(CheckedIndices))
                     SetItemCheckState(i, CheckState.Unchecked);
             }
 

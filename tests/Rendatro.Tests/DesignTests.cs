@@ -1,0 +1,93 @@
+using System;
+using System.ComponentModel;
+using System.Drawing.Design;
+using System.Linq;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using Rendatro.Design;
+using Rendatro.Localization;
+using Rendatro.Streams;
+using Xunit;
+
+namespace Rendatro.Tests
+{
+    public class DesignTests
+    {
+        [Flags] public enum Access { Read = 1, Write = 2, Exec = 4 }
+        class Marked { }
+        class Wrapped { }
+
+        class EditorHost : ITypeDescriptorContext, IWindowsFormsEditorService
+        {
+            public Action<CheckedListBox> Pick;
+            public IContainer Container { get { return null; } }
+            public object Instance { get { return this; } }
+            public PropertyDescriptor PropertyDescriptor { get { return null; } }
+            public bool OnComponentChanging() { return true; }
+            public void OnComponentChanged() { }
+            public object GetService(Type serviceType) { return this; }
+            public void CloseDropDown() { }
+            public void DropDownControl(Control control) { Pick((CheckedListBox)control); }
+            public DialogResult ShowDialog(Form dialog) { return DialogResult.None; }
+        }
+
+        // L7: a property grid shows the stream builder's settings expanded, in their declared
+        // order, and an edit made in the grid reaches the settings string.
+        [Fact]
+        public void PropertyGrid_EditsBuilderSettings()
+        {
+            var builder = new ManagedStreamBuilder("TCP//127.0.0.1:4001");
+            var converter = TypeDescriptor.GetConverter(builder.Current);
+            Assert.Equal(new[] { "Host", "Port", "KeepAlive", "KeepConnected" },
+                converter.GetProperties(builder.Current).Cast<PropertyDescriptor>().Select(p => p.Name));
+            using (var form = new Form())
+            {
+                var grid = new PropertyGrid { Dock = DockStyle.Fill };
+                form.Controls.Add(grid);
+                form.Show();
+                grid.SelectedObject = builder;
+                grid.ExpandAllGridItems();
+                var root = grid.SelectedGridItem;
+                while (root.Parent != null) root = root.Parent;
+                var settings = root.GridItems[0].GridItems["Properties"];
+                Assert.True(settings.Expanded);
+                var port = settings.GridItems["Port"];
+                port.PropertyDescriptor.SetValue(settings.Value, 4002);
+                Assert.Equal("TCP//127.0.0.1:4002", builder.GetSettings());
+            }
+        }
+
+        // L7: attributes added through the manager or a provider wrapper are seen by
+        // TypeDescriptor until their provider goes; a converter that is none is refused.
+        [Fact]
+        public void TypeDescriptionManager_AddsAndRemovesAttributes()
+        {
+            var added = TypeDescriptionManager.AddAttribute<Marked>(new DescriptionAttribute("M"));
+            Assert.Equal("M", ((DescriptionAttribute)TypeDescriptor.GetAttributes(typeof(Marked))[typeof(DescriptionAttribute)]).Description);
+            TypeDescriptor.RemoveProvider(added, typeof(Marked));
+            Assert.Equal("", ((DescriptionAttribute)TypeDescriptor.GetAttributes(typeof(Marked))[typeof(DescriptionAttribute)]).Description);
+            Assert.Throws<ArgumentException>(() => TypeDescriptionManager.AddConverter<Marked>(typeof(string)));
+
+            using (var wrapper = new TypeDescriptionProviderWrapper(TypeDescriptor.GetProvider(typeof(Wrapped)), typeof(Wrapped), new Attribute[] { new DescriptionAttribute("W") }))
+            {
+                TypeDescriptor.AddProvider(wrapper, typeof(Wrapped));
+                Assert.Equal("W", ((DescriptionAttribute)TypeDescriptor.GetAttributes(typeof(Wrapped))[typeof(DescriptionAttribute)]).Description);
+            }
+            Assert.Equal("", ((DescriptionAttribute)TypeDescriptor.GetAttributes(typeof(Wrapped))[typeof(DescriptionAttribute)]).Description);
+        }
+
+        // L7: the flags editor checks the value's flags and returns what is checked, again on a
+        // second edit with the same list; a value of an enum without [Flags] comes back as is.
+        [Fact]
+        public void FlagsEnumEditor_EditsFlagsTwice()
+        {
+            var editor = new LocalizedFlagsEnumEditor();
+            var host = new EditorHost();
+            host.Pick = list => { list.SetItemChecked(0, false); list.SetItemChecked(2, true); };
+            Assert.Equal(Access.Write | Access.Exec, editor.EditValue(host, host, Access.Read | Access.Write));
+            host.Pick = list => Assert.Equal(new object[] { "Write", "Exec" }, list.CheckedItems.Cast<object>());
+            Assert.Equal(Access.Write | Access.Exec, editor.EditValue(host, host, Access.Write | Access.Exec));
+            Assert.Equal(DockStyle.Top, editor.EditValue(host, host, DockStyle.Top));
+        }
+    }
+}
