@@ -20,15 +20,15 @@ namespace Rendatro.Tests
         class EditorHost : ITypeDescriptorContext, IWindowsFormsEditorService
         {
             public Action<CheckedListBox> Pick;
-            public IContainer Container { get { return null; } }
-            public object Instance { get { return this; } }
-            public PropertyDescriptor PropertyDescriptor { get { return null; } }
-            public bool OnComponentChanging() { return true; }
+            public IContainer Container => null;
+            public object Instance => this;
+            public PropertyDescriptor PropertyDescriptor => null;
+            public bool OnComponentChanging() => true;
             public void OnComponentChanged() { }
-            public object GetService(Type serviceType) { return this; }
+            public object GetService(Type serviceType) => this;
             public void CloseDropDown() { }
-            public void DropDownControl(Control control) { Pick((CheckedListBox)control); }
-            public DialogResult ShowDialog(Form dialog) { return DialogResult.None; }
+            public void DropDownControl(Control control) => Pick((CheckedListBox)control);
+            public DialogResult ShowDialog(Form dialog) => DialogResult.None;
         }
 
         // L7: a property grid shows the stream builder's settings expanded, in their declared
@@ -57,23 +57,25 @@ namespace Rendatro.Tests
             }
         }
 
+        static string Description(Type type) { return ((DescriptionAttribute)TypeDescriptor.GetAttributes(type)[typeof(DescriptionAttribute)]).Description; }
+
         // L7: attributes added through the manager or a provider wrapper are seen by
         // TypeDescriptor until their provider goes; a converter that is none is refused.
         [Fact]
         public void TypeDescriptionManager_AddsAndRemovesAttributes()
         {
             var added = TypeDescriptionManager.AddAttribute<Marked>(new DescriptionAttribute("M"));
-            Assert.Equal("M", ((DescriptionAttribute)TypeDescriptor.GetAttributes(typeof(Marked))[typeof(DescriptionAttribute)]).Description);
+            Assert.Equal("M", Description(typeof(Marked)));
             TypeDescriptor.RemoveProvider(added, typeof(Marked));
-            Assert.Equal("", ((DescriptionAttribute)TypeDescriptor.GetAttributes(typeof(Marked))[typeof(DescriptionAttribute)]).Description);
+            Assert.Equal("", Description(typeof(Marked)));
             Assert.Throws<ArgumentException>(() => TypeDescriptionManager.AddConverter<Marked>(typeof(string)));
 
             using (var wrapper = new TypeDescriptionProviderWrapper(TypeDescriptor.GetProvider(typeof(Wrapped)), typeof(Wrapped), new Attribute[] { new DescriptionAttribute("W") }))
             {
                 TypeDescriptor.AddProvider(wrapper, typeof(Wrapped));
-                Assert.Equal("W", ((DescriptionAttribute)TypeDescriptor.GetAttributes(typeof(Wrapped))[typeof(DescriptionAttribute)]).Description);
+                Assert.Equal("W", Description(typeof(Wrapped)));
             }
-            Assert.Equal("", ((DescriptionAttribute)TypeDescriptor.GetAttributes(typeof(Wrapped))[typeof(DescriptionAttribute)]).Description);
+            Assert.Equal("", Description(typeof(Wrapped)));
         }
 
         // L7: the flags editor checks the value's flags and returns what is checked, again on a
