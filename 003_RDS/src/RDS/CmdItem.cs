@@ -1,6 +1,6 @@
 using System.Data.SQLite;
 using System.Windows.Forms;
-using RendatroCore.Data;
+using Rendatro.Data;
 using RDS.Protocols;
 
 namespace RDS
