@@ -195,6 +195,7 @@ namespace RDS.GUI
             this.tabCommands.ImageList = this.imgTV;
             this.tabCommands.Location = new System.Drawing.Point(0, 0);
             this.tabCommands.Name = "tabCommands";
+            this.tabCommands.Padding = new System.Drawing.Point(24, 3);
             this.tabCommands.SelectedIndex = 0;
             this.tabCommands.Size = new System.Drawing.Size(720, 360);
             this.tabCommands.TabIndex = 0;

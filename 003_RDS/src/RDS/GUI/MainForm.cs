@@ -49,6 +49,8 @@ namespace RDS.GUI
         // Set by C1's reply, cleared by C0's: incoming frames keep going to the summary.
         bool continuous;
 
+        internal bool Busy { get { return pending != null; } }
+
         public MainForm()
         {
             InitializeComponent();
@@ -430,7 +432,11 @@ namespace RDS.GUI
                 Error(tag, "Reply rejected: " + ex.GetType().Name + ": " + ex.Message);
             }
             if (tag.TabPage != null)
+            {
+                // Re-bound so the grid reads the parsed values.
+                ResponseGrid(tag).SelectedObject = null;
                 ResponseGrid(tag).SelectedObject = response;
+            }
         }
 
         void Error(TreeNodeTag tag, string message)

@@ -53,7 +53,7 @@ namespace RDS.Protocols
 
             // Must use a dot as the decimal separator; a comma or non-number throws
             // FormatException.
-            TareValue = Double.Parse(frame[1].Trim(), CultureInfo.InvariantCulture);
+            TareValue = Double.Parse(frame[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture);
 
             TareUnit = frame[2].Trim();
         }

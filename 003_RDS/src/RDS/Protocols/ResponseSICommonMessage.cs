@@ -75,9 +75,9 @@ namespace RDS.Protocols
 
             WeightValue = frame[frame.Length - 2].Trim();
 
-            // A minus anywhere in the frame is put in front of the value, even when spaces
-            // separate it from the digits.
-            if (this._FullFrame.IndexOf('-') > -1)
+            // A standalone "-" token just before the value is its sign; a value that is already
+            // signed is left as it is.
+            if (frame.Length > 2 && frame[frame.Length - 3] == "-" && !WeightValue.StartsWith("-"))
             {
                 WeightValue = "-" + WeightValue;
             }

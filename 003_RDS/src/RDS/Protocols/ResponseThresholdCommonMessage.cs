@@ -53,7 +53,7 @@ namespace RDS.Protocols
 
             // Parsed with invariant culture. A comma decimal or non-numeric token throws
             // FormatException.
-            ThresholdValue = Double.Parse(frame[1].Trim(), CultureInfo.InvariantCulture);
+            ThresholdValue = Double.Parse(frame[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture);
 
             ThresholdUnit = frame[2].Trim();
         }
