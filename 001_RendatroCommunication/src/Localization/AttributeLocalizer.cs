@@ -1,6 +1,11 @@
 namespace Rendatro.Communication.Localization
 {
     /// <summary>
+    /// Returns the localized text of an attribute's value (see AttributeLocalizer).
+    /// </summary>
+    public delegate string GetLocalizedStringDelegate(System.Attribute attr, string value);
+
+    /// <summary>
     /// Attribute localizer
     /// </summary>
     /// <example>
