@@ -173,7 +173,7 @@ namespace Rendatro.Communication {
                 }
                 catch (Exception ex) {
                     _MediumType = MediumType.None;
-                    return true;
+                    return false;
                 }
                 try {
                     switch (_MediumType) {

@@ -29,7 +29,10 @@ namespace Rendatro.Communication
 		}
 		public new bool Remove(string key)
 		{
-			return base.Remove(key);
+			bool removed = base.Remove(key);
+			if (removed && Changed != null)
+				Changed();
+			return removed;
 		}
 		public new string this[string key]
 		{

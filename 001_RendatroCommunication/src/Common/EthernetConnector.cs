@@ -410,14 +410,15 @@ namespace Rendatro.Communication.Common
             lock(lockSend)
             {
 
+                // Drops any earlier block so that only a later signal releases the wait. Reset
+                // before sending, so a reply that comes back at once is kept.
+                _syncReceive.Reset();
+
                 // Send takes lockSend again on the same thread, which Monitor allows.
                 Send(bytes);
 
                 if (millisecondsWaitTimeout < 1) 
                     return null;
-
-                // Drops any earlier block so that only a later signal releases the wait.
-                _syncReceive.Reset();
 
                 if (_syncReceive.WaitHandle.WaitOne(millisecondsWaitTimeout, false))
                 {
@@ -563,8 +564,10 @@ namespace Rendatro.Communication.Common
 
             ar = socket.BeginConnect(hostname, port, null, null);
             // The outcome is decided by EndConnect, which rethrows a failed connect as a
-            // SocketException.
-            ar.AsyncWaitHandle.WaitOne(timeout, false);
+            // SocketException. On timeout the socket is closed, so the pending connect ends and
+            // EndConnect does not block.
+            if (!ar.AsyncWaitHandle.WaitOne(timeout, false))
+                socket.Close();
 
             try
             {
@@ -709,7 +712,7 @@ namespace Rendatro.Communication.Common
         {
             get
             {
-                return base.IsCreatedByListener;
+                return _isCreatedByListener;
             }
         }
 

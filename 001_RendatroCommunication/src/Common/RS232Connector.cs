@@ -210,14 +210,15 @@ namespace Rendatro.Communication.Common
             lock(lockSend)
             {
 
+                // Reset before sending, so a reply that comes back at once is kept.
+                _syncReceive.Reset();
+
                 Send(bytes);
 
                 if (millisecondsWaitTimeout < 1)
                 {
                     return null;
                 }
-
-                _syncReceive.Reset();
 
                 if (_syncReceive.WaitHandle.WaitOne(millisecondsWaitTimeout, false))
                 {

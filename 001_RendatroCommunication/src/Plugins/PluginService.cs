@@ -133,12 +133,12 @@ namespace Rendatro.Communication.Plugins {
 
 			lock (lockFind) {
 
-				// The thread is started without a state argument.
+				// The thread is given the pattern that Find() uses.
 				Thread t = new Thread(new ParameterizedThreadStart(FillDictionaryWorker));
 				// As a background thread, it does not keep the process alive at exit.
 				t.IsBackground = true;
 				_result = callback;
-				t.Start();
+				t.Start("*.dll");
 				return t;
 
 			}
@@ -154,7 +154,7 @@ namespace Rendatro.Communication.Plugins {
 			lock (lockFill) {
 
 				Assembly objDLL;
-				string[] staticEntries = Directory.GetFileSystemEntries(_path, "Rendatro.*.dll");
+				string[] staticEntries = Directory.GetFileSystemEntries(_path, searchPattern);
 
 				// A file that cannot be loaded, or whose types cannot be read, is skipped and the
 				// search goes on.
