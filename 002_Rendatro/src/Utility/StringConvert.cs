@@ -43,10 +43,7 @@ namespace Rendatro.Utility
             if (type == typeof(string)) return stringValue;
             if (type == typeof(byte[])) return Convert.FromBase64String(stringValue);
 
-            Type enumType = Nullable.GetUnderlyingType(type) ?? type;
-            if (enumType.IsEnum && stringValue.Trim().Length > 0)
-                return Enum.Parse(enumType, stringValue.Trim(), true);
-
+            // Enumerations go through EnumConverter, which takes a name (any case) or a number.
             return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(stringValue.Trim());
         }
 
