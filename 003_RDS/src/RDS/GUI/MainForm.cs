@@ -101,10 +101,7 @@ namespace RDS.GUI
                     folderNodes[(long)row["ID"]] = tag.Node;
                 }
                 foreach (DataRow row in folders.Rows)
-                {
-                    TreeNode parent;
-                    AddTo(row["ParentID"] is DBNull ? null : folderNodes.TryGetValue((long)row["ParentID"], out parent) ? parent : null, folderNodes[(long)row["ID"]]);
-                }
+                    AddTo(Find(folderNodes, row["ParentID"]), folderNodes[(long)row["ID"]]);
 
                 Dictionary<long, TreeNode> protocolNodes = new Dictionary<long, TreeNode>();
                 foreach (DataRow row in protocols.Rows)
@@ -119,15 +116,14 @@ namespace RDS.GUI
                     if (!String.IsNullOrEmpty(exe))
                         tag.SetSample(row["SampleSubDir"] as string, exe);
                     tag.Link = MessagesLink.Create(null, null, () => OpenProtocolFiles(tag));
-                    TreeNode parent;
-                    AddTo(row["FolderID"] is DBNull ? null : folderNodes.TryGetValue((long)row["FolderID"], out parent) ? parent : null, tag.Node);
+                    AddTo(Find(folderNodes, row["FolderID"]), tag.Node);
                     protocolNodes[(long)row["ID"]] = tag.Node;
                 }
 
                 foreach (DataRow row in messages.Rows)
                 {
-                    TreeNode parent;
-                    if (!protocolNodes.TryGetValue((long)row["ProtocolID"], out parent)) continue;
+                    TreeNode parent = Find(protocolNodes, row["ProtocolID"]);
+                    if (parent == null) continue;
                     string cmd = (string)row["Command"];
                     string name = row["Name"] as string;
                     TreeNodeTag tag = NewNode(String.IsNullOrEmpty(name) ? cmd : cmd + " - " + name, row["Kind"] as string == "BIN" ? ImgTV.CmdBin : ImgTV.CmdTxt);
@@ -158,6 +154,15 @@ namespace RDS.GUI
             TreeNodeTag tag = new TreeNodeTag { Node = node };
             node.Tag = tag;
             return tag;
+        }
+
+        /// <summary>
+        /// The node of a row's parent id; null for no id (DBNull) or an id with no node.
+        /// </summary>
+        static TreeNode Find(Dictionary<long, TreeNode> nodes, object id)
+        {
+            TreeNode node;
+            return id is DBNull || !nodes.TryGetValue((long)id, out node) ? null : node;
         }
 
         void AddTo(TreeNode parent, TreeNode node)
@@ -434,8 +439,9 @@ namespace RDS.GUI
             if (tag.TabPage != null)
             {
                 // Re-bound so the grid reads the parsed values.
-                ResponseGrid(tag).SelectedObject = null;
-                ResponseGrid(tag).SelectedObject = response;
+                PropertyGrid grid = ResponseGrid(tag);
+                grid.SelectedObject = null;
+                grid.SelectedObject = response;
             }
         }
 
