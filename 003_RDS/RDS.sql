@@ -13,7 +13,7 @@ CREATE TABLE Message  (ID INTEGER PRIMARY KEY,            -- CmdItem.ID_DB / Tre
                        Enabled INTEGER DEFAULT 1, SortOrder INTEGER DEFAULT 0);
 
 INSERT INTO Folder VALUES (1, NULL, 'Weighing devices', 0);
-INSERT INTO Protocol VALUES (1, 1, 'Common text commands', 'TXT', 'CMP.pdf', 'Samples', 'CMPSample.exe', 1, 0);
+INSERT INTO Protocol VALUES (1, 1, 'Common text commands', 'TXT', 'CMP.pdf', NULL, NULL, 1, 0);
 INSERT INTO Message (ID, ProtocolID, Command, Name, Description, SortOrder) VALUES
  (1, 1, 'SI', 'Weight immediately', 'Weight of the active platform, stable or not', 1),
  (2, 1, 'S', 'Stable weight', 'Weight of the active platform', 2),

@@ -107,6 +107,10 @@ INSERT INTO Message VALUES (5, 1, 'SI', 'Weight', NULL, 'TXT', 1, 0), (6, 2, 'OT
             {
                 form.communicationSettings = "TCP//127.0.0.1:1";
                 string seen = null;
+                var rows = new System.Collections.Generic.List<string>();
+                var errors = new System.Collections.Generic.List<Exception>();
+                System.Threading.ThreadExceptionEventHandler failed = (s, e) => errors.Add(e.Exception);
+                Application.ThreadException += failed;
                 var timer = new Timer { Interval = 50 };
                 timer.Tick += (s, e) =>
                 {
@@ -116,11 +120,32 @@ INSERT INTO Message VALUES (5, 1, 'SI', 'Weight', NULL, 'TXT', 1, 0), (6, 2, 'OT
                     seen = dialog.GetSettings();
                     var grid = (PropertyGrid)dialog.Controls.Find("propGrComm", true)[0];
                     ((TcpSettings)((ManagedStreamBuilder)grid.SelectedObject).Current).Port = 2;
+                    // The Provider row takes a value as the grid's dropdown gives it; the form
+                    // repaints, then the rows under "Properties" are read.
+                    Func<GridItem> category = () =>
+                    {
+                        GridItem root = grid.SelectedGridItem;
+                        while (root.Parent != null) root = root.Parent;
+                        return root.GridItems[0];
+                    };
+                    foreach (var provider in new[] { ManagedStreamProvider.RS232, ManagedStreamProvider.TCP })
+                    {
+                        GridItem item = category().GridItems["Provider"];
+                        item.Select();
+                        item.GetType().GetMethod("SetValue", new[] { typeof(object), typeof(string).MakeByRefType() })
+                            .Invoke(item, new object[] { provider, null });
+                        dialog.Refresh();
+                        Application.DoEvents();
+                        rows.Add(string.Join(",", category().GridItems[0].GridItems.Cast<GridItem>().Select(i => i.Label)));
+                    }
                     dialog.AcceptButton.PerformClick();
                 };
                 timer.Start();
                 form.btnConnect.PerformClick();
                 timer.Dispose();
+                Application.ThreadException -= failed;
+                Assert.Empty(errors);
+                Assert.Equal(new[] { "BaudRate,DataBits,KeepConnected,Parity,PortName,StopBits", "Host,KeepAlive,KeepConnected,Port" }, rows);
                 Assert.Equal("TCP//127.0.0.1:1", seen);
                 Assert.Equal("TCP//127.0.0.1:2", form.communicationSettings);
                 Assert.Equal("TCP//127.0.0.1:2", form.lblSettings.Text);

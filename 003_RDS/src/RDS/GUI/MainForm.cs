@@ -32,9 +32,13 @@ namespace RDS.GUI
         internal int ReplyTimeout = 1500;
 
         /// <summary>
-        /// Starts the PDF viewer or the sample application of a protocol node.
+        /// Starts the PDF viewer or the sample application of a protocol node. Mono's shell execute
+        /// never reaches xdg-open (it reports "Access denied"), so off Windows a document goes to
+        /// xdg-open; a program is started as it is.
         /// </summary>
-        internal Func<ProcessStartInfo, Process> StartProcess = Process.Start;
+        internal Func<ProcessStartInfo, Process> StartProcess = info =>
+            Environment.OSVersion.Platform == PlatformID.Unix && !info.FileName.EndsWith(".exe", StringComparison.OrdinalIgnoreCase)
+                ? Process.Start("xdg-open", "\"" + info.FileName + "\"") : Process.Start(info);
 
         internal String communicationSettings = "TCP//127.0.0.1:4001";
         internal ManagedStream stream;

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows.Forms;
 using Rendatro.Streams;
 using Rendatro.Forms;
@@ -37,6 +38,14 @@ namespace RDS.GUI
             msb.SetSettings(communicationSettings);
             propGrComm.SelectedObject = msb;
             propGrComm.ExpandAllGridItems();
+            // Mono's grid ignores RefreshProperties.All on Provider and would draw the old settings'
+            // rows against the new object: select the builder again when Provider changes.
+            TypeDescriptor.GetProperties(msb)["Provider"].AddValueChanged(msb, (s, a) =>
+            {
+                propGrComm.SelectedObject = null;
+                propGrComm.SelectedObject = msb;
+                propGrComm.ExpandAllGridItems();
+            });
         }
 
         public String GetSettings()
