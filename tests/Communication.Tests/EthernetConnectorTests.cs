@@ -86,6 +86,21 @@ namespace Communication.Tests
             Assert.False(client.IsConnected);
             Assert.Equal(ConnectionState.Disconnected, Next(cr.States));
             Assert.Equal(ConnectionState.Disconnected, Next(sr.States));
+
+            // Connect at once after Disconnect: a late receive callback of the old socket leaves
+            // the new link up.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            IStreamProvider again = new Tcp(cr, "127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            for (int i = 0; i < 100; i++)
+            {
+                again.Disconnect();
+                Assert.True(again.Connect());
+                Thread.Sleep(5);
+                Assert.True(again.IsConnected, "link down after reconnect " + i);
+            }
+            again.Disconnect();
+            listener.Stop();
         }
 
         [Fact]

@@ -65,7 +65,7 @@ namespace Rendatro.Tests
         }
 
         [Fact]
-        public void ValueBytesAndAsciiNames()
+        public void ValueBytesAsciiNamesAndRethrow()
         {
             Assert.Equal(-12.345m, NumConvert.DecimalFromBits(NumConvert.GetBits(-12.345m)));
             Assert.Throws<ArgumentOutOfRangeException>(() => NumConvert.DecimalFromBits(new byte[15]));
@@ -73,6 +73,11 @@ namespace Rendatro.Tests
             Assert.Equal("013 0x0D   CR", ASCIITable.Get(13).ToString());
             Assert.Equal("065 0x41 A ", ASCIITable.Get(65).ToString());
             Assert.True(DBNull.Value.IsDBNull() && !((object)null).IsDBNull());
+
+            // Rethrow throws the exception itself, its first trace kept.
+            Exception thrown = Record.Exception(new Action(() => throw new InvalidOperationException("first")));
+            Assert.Same(thrown, Record.Exception(() => thrown.Rethrow()));
+            Assert.Contains(ExceptionHelper.PRESERVE_ADDITIONAL_TEXT, thrown.StackTrace);
         }
     }
 }

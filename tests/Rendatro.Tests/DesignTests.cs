@@ -89,6 +89,9 @@ namespace Rendatro.Tests
             Assert.Equal(Access.Write | Access.Exec, editor.EditValue(host, host, Access.Read | Access.Write));
             host.Pick = list => Assert.Equal(new object[] { "Write", "Exec" }, list.CheckedItems.Cast<object>());
             Assert.Equal(Access.Write | Access.Exec, editor.EditValue(host, host, Access.Write | Access.Exec));
+            // 0, the default of a new property, has no member here: nothing is checked.
+            host.Pick = list => Assert.Empty(list.CheckedItems);
+            Assert.Equal((Access)0, editor.EditValue(host, host, (Access)0));
             Assert.Equal(DockStyle.Top, editor.EditValue(host, host, DockStyle.Top));
         }
     }

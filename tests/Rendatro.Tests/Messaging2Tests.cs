@@ -141,6 +141,15 @@ namespace Rendatro.Tests
                         service.Stop();
                         Until(() => !service.IsRunning);
                     }
+                    // Stop and Run back to back: the old run's end leaves the new run running.
+                    for (int i = 0; i < 10; i++)
+                    {
+                        service.Stop();
+                        service.Run();
+                        Thread.Sleep(50);
+                        Assert.True(service.IsRunning && service.Status == TaskStatus.Running, "not running after re-run " + i);
+                    }
+                    service.Stop();
                 }
                 stream.KeepOpen = false;
                 stream.Close();

@@ -112,7 +112,9 @@ namespace Rendatro.Tests
         [Fact]
         public void DbMessages_ReadTableAndActionBack()
         {
-            var r = RoundTrip<DBMessage>(DBMessage.CreateRequest_ReadByIndex(1, 4, 3));
+            var request = DBMessage.CreateRequest_ReadByIndex(1, 4, 3);
+            Assert.Equal(R_WLC_X_MessageSubclass.DatabaseClass, request.MessageSubclass);
+            var r = RoundTrip<DBMessage>(request);
             Assert.Equal(new[] { "2", "4", "2", "3" }, r.Data);
             Assert.Equal(4, r.Table);
             Assert.Equal(RAction.ReadByIndex, r.Action);
@@ -120,7 +122,9 @@ namespace Rendatro.Tests
             var reply = RoundTrip<DBMessage>(new R_WLC_X_Message(1, R_WLC_X_MessageSubclass.DatabaseClass, 0, "2", "4", "4", "17"));
             Assert.Equal(RAction.Count, reply.Action);
 
-            var y = RoundTrip<DbMessage>(DbMessage.CreateRequest_ReadByID(1, TableID.KontroleKTP, 42));
+            var yRequest = DbMessage.CreateRequest_ReadByID(1, TableID.KontroleKTP, 42);
+            Assert.Equal(Y2MessageSubclass.DatabaseClass, yRequest.MessageSubclass);
+            var y = RoundTrip<DbMessage>(yRequest);
             Assert.Equal(new[] { "2", "1", "4", "42" }, y.Data);
             Assert.Equal(TableID.KontroleKTP, y.Table);
             Assert.Equal(YAction.ReadByID, y.Action);

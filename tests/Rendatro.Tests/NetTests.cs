@@ -22,7 +22,9 @@ namespace Rendatro.Tests
             h.PacketLength = 0x73;
             h.DontFragment = true;
             h.ProtocolType = ProtocolType.Udp;
-            Assert.Equal("45-00-00-73-00-00-40-00-40-11-B8-61-C0-A8-00-01-C0-A8-00-C7", BitConverter.ToString(h.GetBytes()));
+            var wire = h.GetBytes();
+            Assert.Equal("45-00-00-73-00-00-40-00-40-11-B8-61-C0-A8-00-01-C0-A8-00-C7", BitConverter.ToString(wire));
+            Assert.Equal(0xB861, new IPHeader(wire).Checksum);
 
             h[IPOption.RecordRoute] = new RecordRouteOption(3);
             h[IPOption.RecordRoute] = new RecordRouteOption(new[] { Ip("10.0.0.1") });
@@ -30,6 +32,15 @@ namespace Rendatro.Tests
             Assert.Equal(28, parsed.Length);
             Assert.Equal(new[] { IPOption.RecordRoute }, parsed.Options);
             Assert.Equal(Ip("10.0.0.1"), ((RecordRouteOption)parsed[IPOption.RecordRoute])[0]);
+
+            // A route replaced behind a timestamp that fills the options: its padding is 0.
+            var full = new IPHeader();
+            full[IPOption.RecordRoute] = new RecordRouteOption(new[] { Ip("10.0.0.1") });
+            var stamps = new TimestampOption(TimestampOption.TimestampFlag.TimestampsOnly, 7);
+            stamps[6] = new TimestampEntry { Timestamp = 0xFF };
+            full[IPOption.Timestamp] = stamps;
+            full[IPOption.RecordRoute] = new RecordRouteOption(new[] { Ip("3.3.3.3") });
+            Assert.EndsWith("07-07-04-03-03-03-03-00", BitConverter.ToString(full.GetBytes()));
         }
 
         // Each ToS field is its own bit (enums 0/1 shifted into place); setting one keeps the rest.

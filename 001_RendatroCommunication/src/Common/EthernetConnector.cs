@@ -157,6 +157,7 @@ namespace Rendatro.Communication.Common
                 this._socket = null;
                 this._socket = new Socket(System.Net.Sockets.AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 this._isConnected = false;
+                this._disconnectPending = false;
                 this.ConfigureSocket(ref this._socket);
 
                 // Blocks for up to CONNECTION_TIMEOUT ms. The returned exception carries the
@@ -450,7 +451,7 @@ namespace Rendatro.Communication.Common
             {
                 // Only one receive may be pending, because ReceivingAsync copies out of this
                 // shared buffer before it re-arms.
-                this._socket.BeginReceive(this._bufferReceived, 0, this._bufferReceived.Length, SocketFlags.None, new AsyncCallback(ReceivingAsync), _receiver);
+                this._socket.BeginReceive(this._bufferReceived, 0, this._bufferReceived.Length, SocketFlags.None, new AsyncCallback(ReceivingAsync), this._socket);
 
             }
             catch (Exception ex)
@@ -472,6 +473,9 @@ namespace Rendatro.Communication.Common
             // flags.
             lock(lockReceiving)
             {
+                // A callback of a socket that a later Connect replaced is dropped.
+                if (ar.AsyncState != this._socket)
+                    return;
 
                 // A requested disconnect ends the loop here without EndReceive. Waiters are
                 // released with no data.

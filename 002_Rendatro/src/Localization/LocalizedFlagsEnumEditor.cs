@@ -120,7 +120,9 @@ namespace Rendatro.Localization
                 string[] theValues = ((Enum.ToObject(_editType, editValue)).ToString()).Split(',');
                 foreach (string value in theValues)
                 {
-                    int index = Items.IndexOf(mappingNames[value.Trim()].Localized);
+                    // A value with no name of its own (0 where the enum has no 0 member) is skipped.
+                    if (!mappingNames.TryGetValue(value.Trim(), out var mapping)) continue;
+                    int index = Items.IndexOf(mapping.Localized);
                     if (index != -1)
                     {
                         SetItemCheckState(index, CheckState.Checked);

@@ -329,7 +329,7 @@ namespace Rendatro.Messaging2
                 m_canceller.Token,
                 TaskCreationOptions.LongRunning);
             // The continuation runs on any completion, including faulted or cancelled, so
-            // IsRunning always drops back to false.
+            // IsRunning drops back to false unless a newer run has started.
             m_serviceTask.ContinueWith(ServiceCompleted,
                 TaskContinuationOptions.ExecuteSynchronously);
             // Run returns immediately. IsRunning may still read false until ServiceProcess begins.
@@ -338,7 +338,8 @@ namespace Rendatro.Messaging2
 
         private void ServiceCompleted(Task t)
         {
-            m_isRunning = false;
+            if (t == m_serviceTask)
+                m_isRunning = false;
         }
 
         /// <summary>

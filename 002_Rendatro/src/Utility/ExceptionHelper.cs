@@ -131,16 +131,16 @@ namespace Rendatro.Utility
                 {
                     // Storing the current trace in _remoteStackTraceString makes the next throw
                     // show it ahead of the new frames, and _exceptionMethod keeps TargetSite on
-                    // the first throw site. Both fields are looked up by name, so a runtime
-                    // without them fails here.
+                    // the first throw site. Both fields are looked up by name, and only those the
+                    // runtime has are set (Mono has no _exceptionMethod).
                     Type exType = typeof(Exception);
 
                     //--- _remoteStackTraceString ---
-                    exType.GetField("_remoteStackTraceString", BindingFlags.Instance | BindingFlags.NonPublic).
+                    exType.GetField("_remoteStackTraceString", BindingFlags.Instance | BindingFlags.NonPublic)?.
                         SetValue(thrownException, thrownException.StackTrace + PRESERVE_ADDITIONAL_TEXT);
 
                     //--- Internal MethodBase _exceptionMethod ---
-                    exType.GetField("_exceptionMethod", BindingFlags.Instance | BindingFlags.NonPublic).
+                    exType.GetField("_exceptionMethod", BindingFlags.Instance | BindingFlags.NonPublic)?.
                         SetValue(thrownException, thrownException.TargetSite);
                 }
             }

@@ -57,7 +57,8 @@ namespace Rendatro.Net.Native
                 // field. For a valid header the recomputed value equals the stored one, and the
                 // buffer ends up unchanged.
                 var checksum = Checksum;
-                if (checksum != SetChecksum(buf_, 0, Length))
+                SetChecksum(buf_, 0, Length);
+                if (checksum != Checksum)
                 {
                     throw new ArgumentException("InvalidIPChecksum", "buf");
                 }
@@ -246,9 +247,8 @@ namespace Rendatro.Net.Native
         /// </summary>
         public int Checksum
         {
-            // Read low byte first at offset 10, matching how SetChecksum stores the value. This
-            // keeps the comparison in the constructor consistent.
-            get { return ((buf_[11] << 8) | buf_[10]); }
+            // The field is read in network order, high byte first at offset 10.
+            get { return ((buf_[10] << 8) | buf_[11]); }
         }
 
         /// <summary>
@@ -362,6 +362,8 @@ namespace Rendatro.Net.Native
                     throw new InvalidOperationException("IPOptionTooLong");
                 }
                 Array.Copy(opt, 0, buf_, max, opt.Length);
+                // The padding is 0 (end of options), not what the removed option left there.
+                Array.Clear(buf_, max + opt.Length, len - opt.Length);
                 max += len;
                 buf_[0] = (byte)(0x40 + max / 4);
             }

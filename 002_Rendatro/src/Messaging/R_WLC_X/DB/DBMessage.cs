@@ -38,6 +38,7 @@ namespace Rendatro.Messaging.R_WLC_X.DB
 
             message.Address = address;
             message.Direction = MessageDirection.Request;
+            message.MessageSubclass = R_WLC_X_MessageSubclass.DatabaseClass;
             message.Table = table;
             message.Action = action;
 

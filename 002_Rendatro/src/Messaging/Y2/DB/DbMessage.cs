@@ -61,6 +61,7 @@ namespace Rendatro.Messaging.Y2.DB
             DbMessage message = new DbMessage();
             message.Address = address;
             message.Direction = MessageDirection.Request;
+            message.MessageSubclass = Y2MessageSubclass.DatabaseClass;
 
             message.Table = table;
             message.Action = action;
