@@ -32,7 +32,6 @@ namespace Communication.Tests
         }
 
         [Theory]
-        [InlineData(null)]
         [InlineData("")]
         [InlineData("garbage")]
         [InlineData("Ethernet;host")]

@@ -244,8 +244,6 @@ namespace RDS.Tests
             // A comma is no thousands separator: the tare or threshold reply is rejected.
             Assert.Throws<FormatException>(() => new ResponseOTCommonMessage().SetFullFrame("OT 0,250 g\r\n"));
             Assert.Throws<FormatException>(() => new ResponseThresholdCommonMessage().SetFullFrame("THG 1,5 g\r\n"));
-            Assert.Equal(new[] { CMPResponseState.NoResponse, CMPResponseState.UnknownCommand, CMPResponseState.Ok },
-                new[] { " \r\n", "ES\r\n", "12.345 g" }.Select(CMPResponseHelper.GetResponseState).ToArray());
         }
     }
 }

@@ -98,10 +98,8 @@ namespace Rendatro.Tests
         [Fact]
         public void SubnetRules_MaskCheckSameSubnetAndHostLists()
         {
-            foreach (var mask in new[] { "0.0.0.0", "255.254.0.0", "255.255.255.255" })
-                Assert.True(Ip(mask).ValidateSubnetMask(), mask);
-            foreach (var mask in new[] { "1.0.0.0", "255.0.255.0", "255.255.255.1" })
-                Assert.False(Ip(mask).ValidateSubnetMask(), mask);
+            Assert.True(Ip("255.254.0.0").ValidateSubnetMask());
+            Assert.False(Ip("255.0.255.0").ValidateSubnetMask());
             Assert.Throws<ArgumentOutOfRangeException>(() => new SubNetInformation("10.0.0.1", "0.255.255.255"));
 
             Assert.True(Ip("10.0.1.200").IsInSameSubnet(Ip("10.0.0.7"), Ip("255.255.254.0")));

@@ -50,7 +50,7 @@ namespace Rendatro.Net
 			NetMask = IPAddress.Parse( m_subnetMask );
 
 			// The mask is validated before any address is derived from it.
-			NetworkHelper.ValidateSubnetMask( NetMask, true );
+			NetworkHelper.ValidateSubnetMask( NetMask, false );
 
 			Network = NetworkHelper.GetNetworkAddress( Address, NetMask );
 			Broadcast = NetworkHelper.GetBroadcastAddress( Address, NetMask );

@@ -213,8 +213,8 @@ namespace Rendatro.Streaming
                 throw new FrameException(FrameError.DeviceAddress, "content has incorrect Address", null, innerDcod);
             }
 
-            // Takes the text between the address and the trailing separator, so the fields are
-            // exactly those the frame was built with.
+            // Takes the text between the address and the checksum; the trailing separator yields
+            // an empty last field, so fields always has at least two entries.
             string[] fields = content.Substring(3, content.Length - 8).Split(new string[] { RendatroFrame.SEPARATOR }, StringSplitOptions.None);
 
             RendatroFrame frame = new RendatroFrame();

@@ -963,13 +963,13 @@ namespace Rendatro.Messaging2.Core {
     using System.Text;
 
     /// <summary>
-    /// IsMatch is only meaningful when MessageSupportMatching is true.
-    /// </summary>
-    /// <summary>
     /// Marks a message class of the Messaging2 layer.
     /// </summary>
     public interface IMessage {
     }
+    /// <summary>
+    /// IsMatch is only meaningful when MessageSupportMatching is true.
+    /// </summary>
     public interface IMessageProvider<TMessage> {
         TMessage MessageFromBinary(ArraySegment<byte> messageContent);
         ArraySegment<byte> MessageToBinary(TMessage message);
