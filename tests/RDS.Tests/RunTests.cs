@@ -227,6 +227,11 @@ namespace RDS.Tests
                 Assert.StartsWith("Error Message=Write failed", Rows(form, "ERROR").Single());
                 Assert.Contains("ERROR Write failed", Log(form));
             }
+            // A failed write is reported with the Failure state, not as Success.
+            var closed = new MemoryStream();
+            closed.Dispose();
+            Assert.Equal(ProtocolOperationState.Failure, Assert.Throws<ProtocolException>(() => CommonMessagingHelper.SendAndReceive(new byte[1], closed, 300)).OperationState);
+            Assert.Equal(ProtocolOperationState.Failure, Assert.Throws<ProtocolException>(() => CommonMessagingHelper.Send(new byte[1], closed)).OperationState);
             listener.Stop();
         }
 

@@ -76,7 +76,9 @@ namespace RDS.GUI
             }
             set
             {
+                _SelectedProps.PropertyChanged -= new Action<MyTabPageProperties>(TabAppearance_PropChanged);
                 _SelectedProps = value;
+                _SelectedProps.PropertyChanged += new Action<MyTabPageProperties>(TabAppearance_PropChanged);
                 this.Invalidate();
             }
         }
@@ -91,7 +93,9 @@ namespace RDS.GUI
             }
             set
             {
+                _UnSelectedProps.PropertyChanged -= new Action<MyTabPageProperties>(TabAppearance_PropChanged);
                 _UnSelectedProps = value;
+                _UnSelectedProps.PropertyChanged += new Action<MyTabPageProperties>(TabAppearance_PropChanged);
                 this.Invalidate();
             }
         }

@@ -53,7 +53,7 @@ namespace RDS.Protocols
             {
                 // Any write or flush failure is rethrown as ProtocolException, with the cause kept
                 // as the inner exception.
-                throw new ProtocolException(ProtocolOperationState.Success, "", ex);
+                throw new ProtocolException(ProtocolOperationState.Failure, "", ex);
             }
         }
 
@@ -71,7 +71,7 @@ namespace RDS.Protocols
             }
             catch (Exception ex)
             {
-                throw new ProtocolException(ProtocolOperationState.Success, "", ex);
+                throw new ProtocolException(ProtocolOperationState.Failure, "", ex);
             }
         }
     

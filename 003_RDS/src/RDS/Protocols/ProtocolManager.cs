@@ -7,11 +7,12 @@ namespace RDS.Protocols
     #region Immediate Enums
 
     /// <summary>
-    /// Success is the only member, so any default-initialized state already equals Success.
+    /// Success is the first member, so any default-initialized state already equals Success.
     /// </summary>
     public enum ProtocolOperationState
     {
-        Success
+        Success,
+        Failure
     }
 
     /// <summary>
