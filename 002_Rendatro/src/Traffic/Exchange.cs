@@ -761,20 +761,20 @@ namespace Rendatro.Traffic
 		#endregion
 		#region Public Methods
 		/// <summary>
-		/// Length is captured outside the lock, so the reported old length can differ if another
-		/// thread appends in between.
+		/// Length is captured and the change raised inside the lock, as StreamIn does, so another
+		/// thread appending cannot change the lengths listeners are given.
 		/// </summary>
 		public virtual void ClearBuffer()
 		{
-			int oldLength=this.buffer.Length;
             lock (syncStreamIn)
             {
+				int oldLength=this.buffer.Length;
                 // Reentrant from StreamIn, since Monitor locks can be taken again by the owning
                 // thread.
                 this.buffer.Length = 0;
-            }
 
-			OnBufferChanged(oldLength);
+				OnBufferChanged(oldLength);
+            }
 		}
 		#endregion
 	}

@@ -223,10 +223,10 @@ namespace Rendatro.Traffic
         public bool Equals(Header h)
         {
             if (h == default(Header)) return false;
-            // Equality compares hashes of the joined content, so headers of different types with
-            // the same content are equal, e.g. Header("1","2") and a typed header with code 1 and
-            // parameter 2.
-            return (GetHashCode() == h.GetHashCode());
+            // Equality compares the arguments that make up the content, so headers of different
+            // types with the same content are equal, e.g. Header("1","2") and a typed header with
+            // code 1 and parameter 2.
+            return (Arguments ?? new string[0]).SequenceEqual(h.Arguments ?? new string[0]);
         }
 
         /// <summary>
@@ -261,7 +261,7 @@ namespace Rendatro.Traffic
             if (object.ReferenceEquals(a, b)) return true;
             if ((object)a == null || (object)b == null) return false;
 
-            return a.GetHashCode() == b.GetHashCode();
+            return a.Equals(b);
         }
 
         public static bool operator !=(Header a, Header b)

@@ -161,9 +161,8 @@ namespace Rendatro.Traffic
             if (r == null)
                 return false;
 
-            // Equality is decided by comparing GetHashCode results, so it covers only Direction
-            // and Address.
-            return (this.GetHashCode() == r.GetHashCode());
+            // Equality covers only Direction and Address.
+            return (this.Direction == r.Direction && this.Address == r.Address);
         }
         /// <summary>
         /// Przes³oniêta metoda <see cref="Equals(Route)"/>.
@@ -206,7 +205,7 @@ namespace Rendatro.Traffic
                 return false;
             }
 
-            return left.GetHashCode() == right.GetHashCode();
+            return left.Equals(right);
         }
         /// <summary>
         /// Przes³oniêty operator znaku nierównoœci.

@@ -76,9 +76,7 @@ namespace Rendatro.WinServices {
 
             syncRoot = new Object();
             serviceState = new ServiceStateEventArgs();
-            // The installer is always given LocalSystem as the account, whatever serviceAccount
-            // was passed.
-            installer = new SvcInstaller(this, this.serviceName, path, commands, displayName, description, startType, ServiceAccount.LocalSystem, username, password);
+            installer = new SvcInstaller(this, this.serviceName, path, commands, displayName, description, startType, serviceAccount, username, password);
             // Watching starts at once, so each instance owns a background thread until Close or
             // Dispose.
             WatchService = true;
@@ -211,6 +209,10 @@ namespace Rendatro.WinServices {
             Debug.Print("ServiceMonitoringThread.Exception: {0}", ex.ToString());
             EventLog.WriteEntry("ServiceManager.ServiceMonitoringThread", DateTime.Now.ToLongTimeString() + " - Exception: " + ex.ToString());
         }
+        finally
+        {
+            spController.Close();
+        }
 
     }
 
@@ -272,8 +274,10 @@ namespace Rendatro.WinServices {
       EventHandler<ServiceStateEventArgs> fChanged = stateChanged;
       // All handlers receive the one shared serviceState object, which the watcher keeps changing,
       // so a handler may read a newer state than the one that raised the event.
+      // BeginInvoke takes a delegate with a single target, so each handler is started on its own.
       if (fChanged != null)
-        fChanged.BeginInvoke(this, serviceState, null, null);
+        foreach (EventHandler<ServiceStateEventArgs> handler in fChanged.GetInvocationList())
+          handler.BeginInvoke(this, serviceState, null, null);
     }
 
     protected void OnServiceException(Exception ex) {
@@ -1002,6 +1006,11 @@ namespace Rendatro.WinServices {
         processInstaller.Username = _username;
         processInstaller.Password = _password;
 
+        // Commands are trimmed before the command line is built, so surrounding white space and
+        // line breaks do not reach the installed command line.
+        if (_commands != null)
+          _commands = _commands.Trim();
+
         // The service command line is built as the path, a space, then the commands, for example
         // "C:\\svc.exe" and "-run" give "/assemblypath=C:\\svc.exe -run".
         string assemblyPathArg = string.Format("/assemblypath={0} {1}", _path, _commands);
@@ -1015,25 +1024,21 @@ namespace Rendatro.WinServices {
         transacted.Installers.Add(processInstaller);
         transacted.Installers.Add(serviceInstaller);
 
-        // Commands are trimmed only after the command line has been built, so the installed
-        // command line keeps the untrimmed text.
-        if (_commands != null)
-          _commands = _commands.Trim();
-
         Hashtable savedState = new Hashtable();
         Microsoft.Win32.RegistryKey serviceKey = null;
         try {
           // TransactedInstaller rolls back every installer in the list if any one of them fails.
           transacted.Install(savedState);
 
-          //usuwamy cudzyslowy z sciezki uruchomienia
+          //w cudzyslowie zostaje tylko sciezka programu
           new RegistryPermission(RegistryPermissionAccess.AllAccess, "HKEY_LOCAL_MACHINE\\System\\CurrentControlSet\\Services").Assert();
           serviceKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("System\\CurrentControlSet\\Services").OpenSubKey(_serviceName, /*writable*/ true);
           string imagePath = (string)serviceKey.GetValue("ImagePath", "", Microsoft.Win32.RegistryValueOptions.DoNotExpandEnvironmentNames);
-          // The installer wraps ImagePath in quotes; stripping only the first and last quote lets
-          // the path and its arguments be read as one command line.
+          // The installer wraps the whole command line in quotes; the closing quote is moved to
+          // just after the executable path, so the path stays quoted and the commands follow
+          // outside the quotes, for example "C:\\My Svc\\svc.exe" -run.
           if (imagePath.StartsWith("\""))
-            imagePath = imagePath.Remove(0, 1);
+            imagePath = imagePath.Insert(_path.Length + 1, "\"");
           if (imagePath.EndsWith("\""))
             imagePath = imagePath.Remove(imagePath.Length - 1, 1);
           // ExpandString is used so that environment variables in the path are expanded when the

@@ -263,14 +263,15 @@ namespace Rendatro.Traffic.Core
       if (!CheckFrameContentFormatting(content))
         return false;
 
-      // RemoveEmptyEntries drops the empty piece before BeginOfFrame. No marker separates the
+      // BeginOfFrame is skipped and empty pieces are kept, so an empty body still takes its own
+      // piece and the last piece is the empty one after EndOfFrame. No marker separates the
       // state from the checksum, so they stay in one piece.
-      string[] parsedContent = content.Split(new char[] {
+      string[] parsedContent = content.Substring(1).Split(new char[] {
         FrameMarkers.BeginOfFrame.Char,
         FrameMarkers.EndOfRoute.Char,
         FrameMarkers.EndOfHeader.Char,
         FrameMarkers.EndOfBody.Char,
-        FrameMarkers.EndOfFrame.Char}, StringSplitOptions.RemoveEmptyEntries);
+        FrameMarkers.EndOfFrame.Char}, StringSplitOptions.None);
 
       try
       {
@@ -287,9 +288,9 @@ namespace Rendatro.Traffic.Core
 
         if (Route.Direction != FrameDirection.Request)
         {
-          // Responses only. The last piece is the state followed by the two checksum characters,
-          // so a length of 2 or less means no state.
-          string buffer = parsedContent[parsedContent.Length - 1];
+          // Responses only. The piece before EndOfFrame is the state followed by the two checksum
+          // characters, so a length of 2 or less means no state.
+          string buffer = parsedContent[parsedContent.Length - 2];
 
           if (buffer.Length > 2)
             State = Rendatro.Traffic.Core.State.TryCreate(buffer.Substring(0, buffer.Length - 2));

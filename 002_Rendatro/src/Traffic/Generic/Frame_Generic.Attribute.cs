@@ -235,13 +235,13 @@ namespace Rendatro.Traffic.Generic
         /// Inicjalizuje now¹ instancjê klasy <see cref="Response{THeader, TState, TBody}"/>.
         /// </summary>
         /// <param name="address">Adres urz¹dzenia.</param>
-        public Response(Int64 address) : base(address) { }
+        public Response(Int64 address) : this(address, default(THeader), default(TState), default(TBody)) { }
         /// <summary>
         /// Inicjalizuje now¹ instancjê klasy <see cref="Response{THeader, TState, TBody}"/>.
         /// </summary>
         /// <param name="address">Adres urz¹dzenia.</param>
         /// <param name="header">Nag³ówek ramki.</param>
-        public Response(Int64 address, THeader header) : base(address, header) { }
+        public Response(Int64 address, THeader header) : this(address, header, default(TState), default(TBody)) { }
         /// <summary>
         /// Inicjalizuje now¹ instancjê klasy <see cref="Response{THeader, TState, TBody}"/>.
         /// </summary>
@@ -249,7 +249,7 @@ namespace Rendatro.Traffic.Generic
         /// <param name="header">Nag³ówek ramki.</param>
         /// <param name="body">Zawartoœæ ramki.</param>
         public Response(Int64 address, THeader header, TBody body)
-            : base(address, header, body)
+            : this(address, header, default(TState), body)
         { }
         /// <summary>
         /// Inicjalizuje now¹ instancjê klasy <see cref="Response{THeader, TState, TBody}"/>.
