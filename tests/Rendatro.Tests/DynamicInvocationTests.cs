@@ -16,6 +16,7 @@ namespace Rendatro.Tests
             static bool TryHalf(int x, out int half) { half = x / 2; return x % 2 == 0; }
             public T Echo<T>(T value) { return value; }
             public int Count() { return Base; }
+            static T Zero<T>() { return default(T); }
         }
 
         // L14: bind by the arguments' types, pick the right overload and invoke on the owner.
@@ -39,6 +40,8 @@ namespace Rendatro.Tests
             var owner = new OwnerInfo(new Target());
             Assert.Equal("x", DynamicInvocation.BindToGenericMethod(owner, "Echo", new[] { typeof(string) }, "x").Invoke(owner.Instance, "x"));
             Assert.Equal(10, DynamicInvocation.BindToMethod(owner, "Count").CreateDelegate()(owner.Instance));
+            var zero = DynamicInvocation.SelectMethod(DynamicInvocation.FindOverloadedMethods("Zero", typeof(Target)), typeof(Func<>), new[] { typeof(int) });
+            Assert.Equal(0, ((Func<int>)zero)());
 
             var list = new OwnerInfo(typeof(List<>), typeof(int));
             Assert.Equal(typeof(List<int>), list.ConstructedType);

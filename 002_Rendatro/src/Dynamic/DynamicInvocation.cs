@@ -125,8 +125,7 @@ namespace Rendatro.Dynamic
                 if (m2.GetParameters().Length != delegateParamTypes.Length) continue;
                 Type[] paramTypes = GetParameterTypes(m2.GetParameters());
 
-                // IsTypeEquals returns false for two empty arrays, so a parameterless overload is
-                // never chosen here even when the delegate takes no arguments.
+                // A parameterless overload matches a delegate that takes no arguments.
                 if (IsTypeEquals(paramTypes, delegateParamTypes))
                 {
                     return Delegate.CreateDelegate(delegateType, m2);
@@ -213,9 +212,8 @@ namespace Rendatro.Dynamic
         private static bool IsTypeEquals(Type[] t1, Type[] t2)
         {
             if (t1.Length != t2.Length) return false;
-            // Two empty lists count as unequal; callers relying on this never match a
-            // parameterless signature.
-            if (t1.Length == 0) return false;
+            // Two empty lists are equal, so a parameterless signature matches too.
+            if (t1.Length == 0) return true;
             for (int i = 0; i < t1.Length; i++)
             {
                 if (t1[i] != t2[i]) return false;
