@@ -94,6 +94,7 @@ namespace Rendatro.Utility
                 // A binding failure is swallowed, leaving the delegate null.
                 _preserveInternalException = (Action<Exception>)Delegate.CreateDelegate
                     (typeof(Action<Exception>), theMethod);
+                _IsPreserveEnabled = true;
             }
             catch
             {

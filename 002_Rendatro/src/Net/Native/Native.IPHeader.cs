@@ -436,7 +436,7 @@ namespace Rendatro.Net.Native
         /// </summary>
         public IPHeader Clone()
         {
-            return Clone(buf_.Length);
+            return Clone(Math.Max(buf_.Length, MaxLength));
         }
 
         #endregion

@@ -197,6 +197,9 @@ namespace Rendatro.Net.Native
             if (maxHost > ipTopHost)
                 maxHost = ipTopHost;
 
+            if (minHost > ipTopHost)
+                minHost = ipTopHost;
+
             // A range that ends below minHost collapses to that single host, so the result is
             // never empty.
             if (maxHost < minHost)
@@ -397,7 +400,7 @@ namespace Rendatro.Net.Native
             // Repeats PATTERN_ and cuts the last copy short. For example, 30 bytes gives the full
             // 23-character pattern followed by its first 7 characters. A length of zero or less
             // gives an empty array.
-            var builder = new System.Text.StringBuilder(dataLen);
+            var builder = new System.Text.StringBuilder(Math.Max(dataLen, 0));
 
             while (dataLen > 0)
             {
