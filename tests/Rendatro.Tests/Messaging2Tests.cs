@@ -110,6 +110,17 @@ namespace Rendatro.Tests
             }
         }
 
+        // L20, L21: segments are equal only at the same place, even when their hashes agree; a new buffer holds no data.
+        [Fact]
+        public void Segments_EqualByPlace_CommonBufferStartsEmpty()
+        {
+            TransportPacket.Segment a = new TransportPacket.Segment(25, 518), b = new TransportPacket.Segment(125, 530);
+            Assert.Equal(a.GetHashCode(), b.GetHashCode());
+            Assert.False(a.Equals(b));
+            Assert.True(a.Equals((object)new TransportPacket.Segment(25, 518)));
+            Assert.Equal(0, new CommonTransportProtocol().CreateBuffer().DataLength);
+        }
+
         // L22: a service over a TcpStream sends a request, receives replies, and runs again after Stop.
         [Fact]
         public void MessageService_SendsReceivesAndRunsAgainAfterStop()

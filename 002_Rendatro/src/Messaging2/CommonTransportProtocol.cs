@@ -19,7 +19,7 @@ namespace Rendatro.Messaging2
 		/// </summary>
 		public sealed class Buffer : TransportBuffer
 		{
-			byte[] m_buffer;
+			byte[] m_buffer = new byte[0];
 			CommonTransportProtocol protocol;
 
 			internal Buffer(CommonTransportProtocol protocol)
@@ -62,7 +62,6 @@ namespace Rendatro.Messaging2
 			/// </summary>
 			public override int DataLength
 			{
-				// This throws until Reset has been called, because the array starts null.
 				get { return m_buffer.Length; }
 			}
 

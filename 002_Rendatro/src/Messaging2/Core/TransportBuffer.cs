@@ -110,11 +110,11 @@ namespace Rendatro.Messaging2.Core
 
 		protected virtual void DoPacketCompleted(TransportPacket packet)
 		{
-			// The local copy is checked for null, but the field is read again for the call, so a
-			// concurrent RegisterConsumer(null) can still cause a NullReferenceException.
+			// The local copy is checked and called, so a concurrent RegisterConsumer(null) cannot
+			// leave it null.
 			PacketCompletedAction eh = _packetCompleted;
 			if (eh != null)
-				this._packetCompleted(packet);
+				eh(packet);
 		}
 
 		public virtual void Dispose()

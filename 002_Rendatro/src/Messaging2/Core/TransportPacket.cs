@@ -137,9 +137,7 @@ namespace Rendatro.Messaging2.Core
 
             public bool Equals(Segment segment)
             {
-                // Equality rests on the hash string, so two segments are equal when their hash
-                // strings hash alike.
-                return this.GetHashCode() == segment.GetHashCode();
+                return this.Offset == segment.Offset && this.Length == segment.Length;
             }
 
             public override int GetHashCode()
