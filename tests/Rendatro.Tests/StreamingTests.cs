@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -57,9 +58,20 @@ namespace Rendatro.Tests
             Assert.False(ctx.WaitForResponse());
             Assert.Equal(ContextState.RespondTimeout, ctx.ContextState);
             Assert.False(ctx.IsResponseOK());
+            ctx.SetResponse(RendatroFrame.Create(FrameDirection.Response, 1, "S", "x"));
+            Assert.False(ctx.IsResponseOK());
 
             Assert.True(new GoodsRecord().Serializer.Deserialize(new byte[] { 1, 0x41 }));
             Assert.False(new GoodsRecord().Serializer.Deserialize(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF }));
+            Assert.Null(SequentialSerializer.Create<GoodsRecord>(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF }));
+            Assert.Throws<ArgumentNullException>(() => new NamedRecord().Serializer.Serialize());
+        }
+
+        class NamedRecord : SequentialSerializer
+        {
+            public string Name;
+            protected override void DoSerialize(BinaryWriter writer) { writer.Write(Name); }
+            protected override bool DoDeserialize(BinaryReader reader) { Name = reader.ReadString(); return true; }
         }
     }
 }

@@ -119,7 +119,8 @@ namespace Rendatro.Streaming
         {
             if (response == null) return false;
 
-            return response.Base.AsResponse.IsOK;
+            IResponseState responseState = response.Base.AsResponse;
+            return responseState != null && responseState.IsOK;
         }
 
         public TResponse Response

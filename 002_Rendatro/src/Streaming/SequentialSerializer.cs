@@ -29,7 +29,8 @@ namespace Rendatro.Streaming
 
             T result = Activator.CreateInstance<T>();
 
-            result.Serializer.Deserialize(input);
+            if (!result.Serializer.Deserialize(input))
+                return null;
 
             return result;
 
@@ -73,14 +74,13 @@ namespace Rendatro.Streaming
             {
                 DoSerialize(writer);
 
-                // An empty stream and a serialization exception both yield an empty array, so
-                // callers cannot tell them apart.
+                // An empty stream yields an empty array; a serialization exception reaches the
+                // caller.
                 if (stream.Length < 1)
                     return new byte[0];
 
                 return stream.ToArray();
             }
-            catch (Exception) { return new byte[0]; }
             finally
             {
                 writer.Close();
