@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.Data.SQLite;
 using System.IO;
 using Rendatro.Data;
@@ -17,6 +18,18 @@ namespace Rendatro.Tests
             Directory.CreateDirectory(folder);
             db = new DbExecutor(SQLiteFactory.Instance, "Data Source=" + Path.Combine(folder, "t.db"));
             db.ExecuteNonQuery("CREATE TABLE item (id INTEGER PRIMARY KEY, name TEXT)");
+        }
+
+        class TrackingExecutor : DbExecutor
+        {
+            public bool Closed;
+            public TrackingExecutor(string connectionString) : base(SQLiteFactory.Instance, connectionString) { }
+            public override DbConnection CreateConnectionInitialized(bool open)
+            {
+                var connection = base.CreateConnectionInitialized(open);
+                connection.StateChange += (s, e) => Closed = e.CurrentState == ConnectionState.Closed;
+                return connection;
+            }
         }
 
         public void Dispose()
@@ -46,7 +59,8 @@ namespace Rendatro.Tests
         }
 
         // L4: a DataSet loaded by the executor writes its edits back; failures come back inside
-        // DBNullable, and a missing connection string stops every connection.
+        // DBNullable, a reader that fails closes its connection, and a missing connection string
+        // stops every connection.
         [Fact]
         public void Executor_UpdatesDataSetAndReportsErrors()
         {
@@ -62,10 +76,25 @@ namespace Rendatro.Tests
             Assert.True(failed.HasError);
             Assert.False(failed.HasValue);
             Assert.True(db.ExecuteScalarEx("SELECT NULL").IsDBNull);
+            var tracking = new TrackingExecutor(db.ConnectionString);
+            Assert.ThrowsAny<DbException>(() => tracking.ExecuteReader("SELECT * FROM missing"));
+            Assert.True(tracking.Closed);
 
             Exception error;
             Assert.False(new DbExecutor(SQLiteFactory.Instance).TryConnect(out error));
             Assert.IsType<NullReferenceException>(error);
+        }
+
+        // L4: a built connection string reads as before for plain values and keeps a password
+        // with ';' in its own value.
+        [Fact]
+        public void BuildConnectionString_KeepsEachValue()
+        {
+            var plain = new DbConnectionStringBuilder { ConnectionString = DbFactory.BuildConnectionString("srv", "rds", "op", "pw", 15) };
+            Assert.True(plain.EquivalentTo(new DbConnectionStringBuilder { ConnectionString = "Server=srv;Database=rds;User ID=op;Password=pw;Connection Timeout=15;" }));
+            var kept = new DbConnectionStringBuilder { ConnectionString = DbFactory.BuildConnectionString("srv", "rds", "op", "p;w", 15) };
+            Assert.Equal("p;w", kept["Password"]);
+            Assert.Equal(5, kept.Count);
         }
     }
 }

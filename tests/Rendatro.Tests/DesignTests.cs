@@ -14,7 +14,10 @@ namespace Rendatro.Tests
     public class DesignTests
     {
         [Flags] public enum Access { Read = 1, Write = 2, Exec = 4 }
+        [Flags] public enum Sides { Left = 1, Right = 2 }
         class Marked { }
+        class Edited { }
+        class DeepEditor : LocalizedFlagsEnumEditor { }
         class Wrapped { }
 
         class EditorHost : ITypeDescriptorContext, IWindowsFormsEditorService
@@ -60,7 +63,8 @@ namespace Rendatro.Tests
         static string Description(Type type) { return ((DescriptionAttribute)TypeDescriptor.GetAttributes(type)[typeof(DescriptionAttribute)]).Description; }
 
         // L7: attributes added through the manager or a provider wrapper are seen by
-        // TypeDescriptor until their provider goes; a converter that is none is refused.
+        // TypeDescriptor until their provider goes; an editor derived from another editor is found
+        // as a UITypeEditor; a converter that is none is refused.
         [Fact]
         public void TypeDescriptionManager_AddsAndRemovesAttributes()
         {
@@ -68,6 +72,9 @@ namespace Rendatro.Tests
             Assert.Equal("M", Description(typeof(Marked)));
             TypeDescriptor.RemoveProvider(added, typeof(Marked));
             Assert.Equal("", Description(typeof(Marked)));
+            var editor = TypeDescriptionManager.AddEditor<Edited, DeepEditor>();
+            Assert.IsType<DeepEditor>(TypeDescriptor.GetEditor(typeof(Edited), typeof(UITypeEditor)));
+            TypeDescriptor.RemoveProvider(editor, typeof(Edited));
             Assert.Throws<ArgumentException>(() => TypeDescriptionManager.AddConverter<Marked>(typeof(string)));
 
             using (var wrapper = new TypeDescriptionProviderWrapper(TypeDescriptor.GetProvider(typeof(Wrapped)), typeof(Wrapped), new Attribute[] { new DescriptionAttribute("W") }))
@@ -79,7 +86,8 @@ namespace Rendatro.Tests
         }
 
         // L7: the flags editor checks the value's flags and returns what is checked, again on a
-        // second edit with the same list; a value of an enum without [Flags] comes back as is.
+        // second edit with the same list and for another [Flags] enum; a value of an enum without
+        // [Flags] comes back as is.
         [Fact]
         public void FlagsEnumEditor_EditsFlagsTwice()
         {
@@ -93,6 +101,8 @@ namespace Rendatro.Tests
             host.Pick = list => Assert.Empty(list.CheckedItems);
             Assert.Equal((Access)0, editor.EditValue(host, host, (Access)0));
             Assert.Equal(DockStyle.Top, editor.EditValue(host, host, DockStyle.Top));
+            host.Pick = list => list.SetItemChecked(1, true);
+            Assert.Equal(Sides.Left | Sides.Right, editor.EditValue(host, host, Sides.Left));
         }
     }
 }

@@ -93,7 +93,9 @@ namespace Rendatro.Data
             DbConnection connection = this.CreateConnectionInitialized(true, command);
 
             //here the reader closed will close the command and connection.
-            return command.ExecuteReader(behavior);
+            // No reader owns the connection when the command fails, so it is closed here.
+            try { return command.ExecuteReader(behavior); }
+            catch { connection.Dispose(); throw; }
         }
 
         public virtual DbDataReader ExecuteReader(string cmdText)
@@ -277,8 +279,8 @@ namespace Rendatro.Data
 
             // Load consumes the entire result; for a typed table the columns of the reader are
             // matched to the table's own schema.
-            dt.Load(reader);
-            reader.Close();
+            try { dt.Load(reader); }
+            finally { reader.Close(); }
 
             return dt;
         }

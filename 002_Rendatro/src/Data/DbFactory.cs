@@ -362,12 +362,17 @@ namespace Rendatro.Data
 		#region Extensions
 
 		/// <summary>
-		/// The values are inserted without escaping, so a ';' or '=' in any argument changes the
-		/// meaning of the string.
+		/// The builder quotes the values, so a ';' or '=' in any argument stays in its value.
 		/// </summary>
 		public static string BuildConnectionString(string server, string database, string user, string password, int timeout)
 		{
-			return string.Format("Server={0};Database={1};User ID={2};Password={3};Connection Timeout={4};", server, database, user, password, timeout.ToString());
+			var builder = new DbConnectionStringBuilder();
+			builder["Server"] = server;
+			builder["Database"] = database;
+			builder["User ID"] = user;
+			builder["Password"] = password;
+			builder["Connection Timeout"] = timeout.ToString();
+			return builder.ConnectionString;
 		}
 
 		#endregion

@@ -63,9 +63,9 @@ namespace Rendatro.Design
         public static TypeDescriptionProvider AddEditor<componentType, editorType>()
             where editorType : System.Drawing.Design.UITypeEditor
         {
-            // The editor base type is editorType's direct base class, which is UITypeEditor for an
-            // editor derived straight from it.
-            EditorAttribute newEditor = new EditorAttribute(typeof(editorType).AssemblyQualifiedName, typeof(editorType).BaseType.AssemblyQualifiedName);
+            // The editor base type is UITypeEditor, the type property grids ask for, however deep
+            // editorType derives from it.
+            EditorAttribute newEditor = new EditorAttribute(typeof(editorType).AssemblyQualifiedName, typeof(System.Drawing.Design.UITypeEditor).AssemblyQualifiedName);
             return AddAttribute(typeof(componentType), new Attribute[] { newEditor });
         }
         #endregion

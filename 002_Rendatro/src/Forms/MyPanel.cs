@@ -113,7 +113,7 @@ namespace Rendatro.Forms
         /// <summary>
         /// Hides Control.Size, so only code typed as MyPanel reaches it, and a Control reference or
         /// Height goes past it. While collapsed, get returns the remembered expanded size and set
-        /// only updates it for the next expand.
+        /// updates it for the next expand and applies its width at once.
         /// </summary>
         public new Size Size
         {
@@ -130,6 +130,7 @@ namespace Rendatro.Forms
                 if (this._Collapsed)
                 {
                     this._UncollapsedSize = value;
+                    base.Width = value.Width;
                 }
                 else
                     base.Size = value;
@@ -317,9 +318,11 @@ namespace Rendatro.Forms
                 // division.
                 var pos = new Point(Width - _icon.Width - 2, (_headerHeight - _icon.Height) / 2);
                 // A copy is made so MakeTransparent does not alter the Image the caller assigned.
-                var bmp = new Bitmap(_icon);
-                bmp.MakeTransparent(_iconTransparentColor);
-                graphics.DrawImage(bmp, pos);
+                using (var bmp = new Bitmap(_icon))
+                {
+                    bmp.MakeTransparent(_iconTransparentColor);
+                    graphics.DrawImage(bmp, pos);
+                }
             }
         }
 

@@ -72,9 +72,9 @@ namespace Rendatro.Localization
             }
             set
             {
-                // A direct set leaves SaveRequire unchanged, so only keys added by Get mark the
-                // file as needing to be saved.
+                // A direct set marks the file as needing to be saved, as a key added by Get does.
                 dict[key] = value;
+                saveRequire = true;
             }
         }
 

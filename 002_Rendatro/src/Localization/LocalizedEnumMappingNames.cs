@@ -25,7 +25,8 @@ namespace Rendatro.Localization
 				original = name;
 				mappingItem = new MappingItem(original, Localizer.Active.GetString(original));
 				
-				Add(mappingItem.Original, mappingItem);
+				// An original name replaces an earlier member's equal translation.
+				this[mappingItem.Original] = mappingItem;
 				// Original and translated names both index the same item, case-insensitively; a
 				// translation equal to another member's name is not added, so lookups by that text
 				// return the other member.

@@ -51,9 +51,9 @@ namespace Rendatro.Localization
                     if (!hasFlags)
                         return value;
 
-                    // The list box is built once for the first enum type and reused; a later call
-                    // for a different enum type would still show the first type's items.
-                    if (control == null)
+                    // The list box is reused while the enum type stays the same and built anew for
+                    // another enum type.
+                    if (control == null || control._editType != _enumType)
                     {
                         control = new FlagsEnumCheckedListBox(_enumType);
                     }
@@ -88,7 +88,7 @@ namespace Rendatro.Localization
 
         internal class FlagsEnumCheckedListBox : CheckedListBox
         {
-            private Type _editType;
+            internal Type _editType;
             private LocalizedEnumMappingNames mappingNames;
 
             public FlagsEnumCheckedListBox(Type editType)
