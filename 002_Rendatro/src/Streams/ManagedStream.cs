@@ -385,9 +385,9 @@ namespace Rendatro.Streams
         private void OnStateChanged()
         {
             // Faulted is the only state that schedules an automatic reopen; a plain Closed state
-            // never arms the timer. The false argument clears the public-close mark, so a fault
-            // after a Close call can still lead to a reopen attempt.
-            if (m_State == COMM_STATE_Faulted)
+            // never arms the timer. A fault after a Close call keeps the public-close mark and
+            // arms nothing; only the next Open clears the mark.
+            if (m_State == COMM_STATE_Faulted && !m_isClosedPublic)
             {
                 UpdateKeepOpenTimer(true, false);
             }

@@ -99,12 +99,15 @@ namespace Rendatro.Streams
         /// <param name="keepConnected">if set to <c>true</c> [keep connected].</param>
         public SerialStream(SerialPort serial, bool keepConnected = true)
         {
-            // The given port is adopted as is and is not opened here. OpenCore opens it later.
+            // The given port is adopted as is and is not opened here. OpenCore opens it later;
+            // a port the caller has already opened gives its BaseStream at once.
             if (serial == null)
                 throw new ArgumentNullException("serial");
 
             this.KeepOpen = keepConnected;
             this.serial = serial;
+            if (serial.IsOpen)
+                serialStream = serial.BaseStream;
         }
 
         #endregion
