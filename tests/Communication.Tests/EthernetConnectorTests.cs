@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Rendatro.Communication.Common;
@@ -144,6 +145,43 @@ namespace Communication.Tests
                 fillers.ForEach(f => f.Close());
                 full.Close();
             }
+        }
+
+        [Fact]
+        public void TwoConnectsAtOnceKeepOneLink()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            IStreamProvider client = new Tcp(new Receiver(), "127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            // Both callers pass the unlocked checks and wait on the lock, as when they come together.
+            var gate = typeof(EthernetConnector).GetField("lockConnection", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
+            var callers = Enumerable.Range(0, 2).Select(i => new Thread(() => client.Connect())).ToList();
+            lock (gate)
+            {
+                callers.ForEach(t => t.Start());
+                Thread.Sleep(200);
+            }
+            callers.ForEach(t => t.Join());
+            var first = listener.AcceptSocket();
+            Assert.False(listener.Pending(), "a second link was opened");
+            Assert.True(client.IsConnected);
+            client.Disconnect();
+            first.Close();
+            listener.Stop();
+        }
+
+        [Fact]
+        public void ADroppedConnectorIsFreed()
+        {
+            // The network-change event holds no connector.
+            WeakReference weak = null;
+            var th = new Thread(() => weak = new WeakReference(new Tcp(null, "127.0.0.1", 4001)));
+            th.Start();
+            th.Join();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.False(weak.IsAlive);
         }
     }
 }

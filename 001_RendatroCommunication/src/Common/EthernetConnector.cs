@@ -59,7 +59,7 @@ namespace Rendatro.Communication.Common
 
         #endregion Fields 
 
-        #region Constructors (2) 
+        #region Constructors (3) 
 
         /// <summary>
         /// Constructor used by EthernetClient class
@@ -93,12 +93,16 @@ namespace Rendatro.Communication.Common
             _hostName = host;
             _port = port;
             _isConnected = false;
+        }
 
-            // The handler only logs availability and never changes the link state.
+        static EthernetConnector()
+        {
+            // The handler only logs availability and never changes the link state. It is static
+            // and attached once, so the static event holds no connector.
             NetworkChange.NetworkAvailabilityChanged += NetworkAvailabilityChanged;
         }
 
-        private void NetworkAvailabilityChanged(object sender, NetworkAvailabilityEventArgs e)
+        private static void NetworkAvailabilityChanged(object sender, NetworkAvailabilityEventArgs e)
         {
             Debug.Print("Sieć jest dostepna = {0}", e.IsAvailable.ToString());
             if (e.IsAvailable) return;
@@ -147,6 +151,10 @@ namespace Rendatro.Communication.Common
 
             lock(lockConnection)
             {
+                // A caller that waited here while another one connected keeps that link.
+                if (_isConnected)
+                    return true;
+
                 this._pendingConnection = true;
 
                 // Any previous socket is closed and replaced, so every attempt starts on a fresh
@@ -178,7 +186,7 @@ namespace Rendatro.Communication.Common
                     try
                     {
                         // Disconnect may throw on a socket that never connected. That is ignored,
-                        // and the socket is dropped either way.
+                        // and the socket is closed and dropped either way.
                         _socket.Disconnect(false);
                     }
                     catch (Exception ex)
@@ -186,6 +194,7 @@ namespace Rendatro.Communication.Common
 
                         
                     }
+                    this._socket.Close();
                     this._socket = null;
                     this._isConnected = false;
                     this._receiver.SetConnectionState(ConnectionState.Disconnected);
@@ -209,8 +218,8 @@ namespace Rendatro.Communication.Common
             this._disconnectPending = true;
             this._isConnected = false;
             
-            // Errors while closing are swallowed. The receiver is notified by the receive callback
-            // or by DisconnectInternal, not here.
+            // Errors while closing are swallowed, and the socket is closed either way. The receiver
+            // is notified by the receive callback or by DisconnectInternal, not here.
             try
             {
                 this._socket.Disconnect(false);
@@ -218,8 +227,7 @@ namespace Rendatro.Communication.Common
             }
             catch (Exception ex)
             {
-
-                
+                this._socket.Close();
             }
             
         }
@@ -760,7 +768,10 @@ namespace Rendatro.Communication.Common
         /// <param name="e">The <see cref="ElapsedEventArgs"/> instance containing the event data.</param>
         private void timerCheckConnected_Elapsed(object sender, ElapsedEventArgs e)
         {
-         
+            // Stops once the link is down, so the running timer no longer holds the connector.
+            // Connect starts it again.
+            if (!_isConnected)
+                timerCheckConnected.Enabled = false;
         }
 
         #endregion Methods 
