@@ -46,6 +46,15 @@ namespace Communication.Tests
             svc.FindAsync(n => { count = n; done.Set(); });
             Assert.True(done.Wait(5000));
             Assert.Equal(3, count);
+
+            // A Find that ends while the FindAsync callback still runs does not call it again.
+            int calls = 0;
+            var inside = new ManualResetEventSlim();
+            var t = svc.FindAsync(n => { Interlocked.Increment(ref calls); inside.Set(); Thread.Sleep(300); });
+            Assert.True(inside.Wait(5000));
+            svc.Find("Other.*.dll");
+            Assert.True(t.Join(5000));
+            Assert.Equal(1, calls);
         }
     }
 }

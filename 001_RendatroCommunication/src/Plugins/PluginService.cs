@@ -178,12 +178,12 @@ namespace Rendatro.Communication.Plugins {
 			}
 
 			// The callback runs after the lock is released, receives the total count so far, and
-			// is cleared so it fires only once.
-			if (_result == null)
+			// is taken and cleared at once so it fires only once.
+			AsyncFindResult result = Interlocked.Exchange(ref _result, null);
+			if (result == null)
 				return;
 
-			_result(this.Count);
-			_result = null;
+			result(this.Count);
 
 		}
 
