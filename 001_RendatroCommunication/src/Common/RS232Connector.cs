@@ -22,6 +22,7 @@ namespace Rendatro.Communication.Common
         private bool _isConnected;
         private ConnectionStringBuilder _csb;
         private object lockSend;
+        private Thread _readingThread;
 		#pragma warning restore
 
         #endregion Fields 
@@ -73,28 +74,38 @@ namespace Rendatro.Communication.Common
         {
             var bytesCount = 0;
 
-            do
+            // The loop ends on Disconnect. A thread of an earlier connection also ends when Connect
+            // has set the flag again, and an error from the port that Disconnect closed ends it.
+            try
             {
-                bytesCount = this._serial.BytesToRead;
-                // The port is polled about every 10 ms.
-                Thread.Sleep(10);
-                
-                if (bytesCount > 0)
+                do
                 {
-                    // The extra 10 ms lets more bytes of the same reply arrive so they are
-                    // delivered as one block.
+                    bytesCount = this._serial.BytesToRead;
+                    // The port is polled about every 10 ms.
                     Thread.Sleep(10);
-                    // Sized from BytesToRead after the pause. For example, 5 bytes seen and 8
-                    // available by now gives 8.
-                    var bytes = new byte[this._serial.BytesToRead - 1 + 1];
-                    bytesCount = this._serial.Read(bytes, 0, bytes.Length);
-                    bytesCount = 0;
-                    // The receiver sees the data before Send waiters are released.
-                    _receiver.Received(bytes);
-                    _syncReceive.Set(bytes.Length, bytes);
-                }
-                
-            } while (_isConnected);
+                    
+                    if (bytesCount > 0)
+                    {
+                        // The extra 10 ms lets more bytes of the same reply arrive so they are
+                        // delivered as one block.
+                        Thread.Sleep(10);
+                        // Sized from BytesToRead after the pause. For example, 5 bytes seen and 8
+                        // available by now gives 8.
+                        var bytes = new byte[this._serial.BytesToRead - 1 + 1];
+                        bytesCount = this._serial.Read(bytes, 0, bytes.Length);
+                        Array.Resize(ref bytes, bytesCount);
+                        bytesCount = 0;
+                        // The receiver sees the data before Send waiters are released.
+                        _receiver.Received(bytes);
+                        _syncReceive.Set(bytes.Length, bytes);
+                    }
+                    
+                } while (_isConnected && _readingThread == Thread.CurrentThread);
+            }
+            catch (Exception ex) when (!_isConnected || _readingThread != Thread.CurrentThread)
+            {
+                // Disconnect closed the port while this thread was using it.
+            }
         }
 
         private void StartReading()
@@ -103,6 +114,7 @@ namespace Rendatro.Communication.Common
             th.IsBackground = true;
             // Set before Start so that the loop's exit test does not stop it at once.
             this._isConnected = true;
+            this._readingThread = th;
             th.Start();
             
         }
