@@ -776,10 +776,10 @@ namespace Rendatro.Communication.Service.Manager
         private void ThreadWaitForLogin()
         {
             Thread.Sleep(5000);
+            _threadWaitForLogin = false;
             if (!_IsLoggedIn)
             {
                 _server.Disconnect();
-                _threadWaitForLogin = false;
             }
         }
 
