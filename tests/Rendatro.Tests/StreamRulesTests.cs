@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using Rendatro.Streams;
 using Xunit;
 
@@ -70,6 +71,27 @@ namespace Rendatro.Tests
                     Assert.Equal("\r\n", stream.ReadToCrLf(5000, Encoding.ASCII));
                 }
                 stream.Close();
+            }
+            finally { listener.Stop(); }
+        }
+
+        // L2: a stream the user closed stays closed when a later write faults it: the keep-open
+        // timer (10 s) does not open it again.
+        [Fact]
+        public void TcpStream_ClosedByUserIsNotReopened()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var stream = new TcpStream("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+                stream.Open();
+                listener.AcceptTcpClient().Close();
+                stream.Close();
+                Assert.ThrowsAny<Exception>(() => stream.Write(new byte[1]));
+                Assert.Equal(CommunicationState.Faulted, stream.State);
+                Thread.Sleep(11000);
+                Assert.Equal(CommunicationState.Faulted, stream.State);
             }
             finally { listener.Stop(); }
         }

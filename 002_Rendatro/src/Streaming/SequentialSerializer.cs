@@ -81,6 +81,7 @@ namespace Rendatro.Streaming
 
                 return stream.ToArray();
             }
+            catch (Exception) { throw; }
             finally
             {
                 writer.Close();

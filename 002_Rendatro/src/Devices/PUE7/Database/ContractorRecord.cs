@@ -28,7 +28,8 @@ namespace Rendatro.Devices.PUE7.Database
         public static ContractorRecord Create(Byte[] input)
         {
             ContractorRecord result = new ContractorRecord();
-            result.Serializer.Deserialize(input);
+            if (!result.Serializer.Deserialize(input))
+                return null;
             return result;
         }
 

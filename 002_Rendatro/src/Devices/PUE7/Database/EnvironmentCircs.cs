@@ -27,7 +27,8 @@ namespace Rendatro.Devices.PUE7.Database
         public static EnvironmentCircs Create(Byte[] input)
         {
             EnvironmentCircs result = new EnvironmentCircs();
-            result.Serializer.Deserialize(input);
+            if (!result.Serializer.Deserialize(input))
+                return null;
             return result;
         }
 

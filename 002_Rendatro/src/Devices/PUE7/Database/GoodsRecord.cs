@@ -51,7 +51,8 @@ namespace Rendatro.Devices.PUE7.Database
         public static GoodsRecord Create(Byte[] input)
         {
             GoodsRecord result = new GoodsRecord();
-            result.Serializer.Deserialize(input);
+            if (!result.Serializer.Deserialize(input))
+                return null;
             return result;
         }
 

@@ -43,7 +43,8 @@ namespace Rendatro.Devices.PUE7.Database
         public static KTPControlRecord Create(Byte[] input)
         {
             KTPControlRecord result = new KTPControlRecord();
-            result.Serializer.Deserialize(input);
+            if (!result.Serializer.Deserialize(input))
+                return null;
             return result;
         }
 
@@ -126,7 +127,8 @@ namespace Rendatro.Devices.PUE7.Database
         public static KTPAverageTaresRecord Create(Byte[] input)
         {
             KTPAverageTaresRecord result = new KTPAverageTaresRecord();
-            result.Serializer.Deserialize(input);
+            if (!result.Serializer.Deserialize(input))
+                return null;
             return result;
         }
 

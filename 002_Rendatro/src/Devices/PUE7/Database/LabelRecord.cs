@@ -24,7 +24,8 @@ namespace Rendatro.Devices.PUE7.Database
         public static LabelRecord Create(Byte[] input)
         {
             LabelRecord result = new LabelRecord();
-            result.Serializer.Deserialize(input);
+            if (!result.Serializer.Deserialize(input))
+                return null;
             return result;
         }
 

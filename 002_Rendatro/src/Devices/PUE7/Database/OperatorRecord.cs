@@ -12,7 +12,8 @@ namespace Rendatro.Devices.PUE7.Database
          public static OperatorRecord Create(byte[] input)
          {
              OperatorRecord result = new OperatorRecord();
-             result.Serializer.Deserialize(input);
+             if (!result.Serializer.Deserialize(input))
+                 return null;
 
              return result;
          }

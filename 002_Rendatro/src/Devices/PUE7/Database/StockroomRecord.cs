@@ -23,7 +23,8 @@ namespace Rendatro.Devices.PUE7.Database
         public static StockroomRecord Create(Byte[] input)
         {
             StockroomRecord result = new StockroomRecord();
-            result.Serializer.Deserialize(input);
+            if (!result.Serializer.Deserialize(input))
+                return null;
             return result;
         }
 

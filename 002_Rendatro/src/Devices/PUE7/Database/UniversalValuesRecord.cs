@@ -15,7 +15,8 @@ namespace Rendatro.Devices.PUE7.Database
         public static UniversalValuesRecord Create(Byte[] input)
         {
             UniversalValuesRecord result = new UniversalValuesRecord();
-            result.Serializer.Deserialize(input);
+            if (!result.Serializer.Deserialize(input))
+                return null;
             return result;
         }
         protected override void DoSerialize(BinaryWriter writer)

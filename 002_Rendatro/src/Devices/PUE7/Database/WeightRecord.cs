@@ -14,7 +14,8 @@ namespace Rendatro.Devices.PUE7.Database
         public static WeightRecord Create(byte[] input)
         {
             WeightRecord result = new WeightRecord();
-            result.Serializer.Deserialize(input);
+            if (!result.Serializer.Deserialize(input))
+                return null;
 
             return result;
         } 

@@ -21,7 +21,8 @@ namespace Rendatro.Devices.PUE7.Database
         public static PackageRecord Create(Byte[] input)
         {
             PackageRecord result = new PackageRecord();
-            result.Serializer.Deserialize(input);
+            if (!result.Serializer.Deserialize(input))
+                return null;
             return result;
         }
 
