@@ -48,6 +48,38 @@ namespace Rendatro.Tests
             Assert.Equal(new[] { 1, 3, 4 }, seen.ToArray());
         }
 
+        // A positive MaxQueuedThreads refuses work while that many items wait to be started.
+        [Fact]
+        public void ThreadQueue_RefusesWorkBeyondTheQueuedLimit()
+        {
+            var queue = new ThreadQueue(1, 1);
+            var started = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            Assert.True(queue.QueueUserWorkItem(() => { started.Set(); release.Wait(5000); }));
+            Assert.True(started.Wait(5000));
+            Assert.True(queue.QueueUserWorkItem(() => { }));
+            Assert.False(queue.QueueUserWorkItem(() => { }));
+            release.Set();
+        }
+
+        // An action that throws after Complete still leaves the remaining messages to a new task.
+        [Fact]
+        public void AsyncAction_RunsTheRestAfterAFaultOnceCompleted()
+        {
+            var seen = new ConcurrentQueue<int>();
+            var running = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            var action = new AsyncAction<int>(i => { if (i == 1) { running.Set(); release.Wait(5000); } if (i == 2) throw new InvalidOperationException(); seen.Enqueue(i); });
+            action.Post(1);
+            Assert.True(running.Wait(5000));
+            action.Post(2);
+            action.Post(3);
+            action.Complete();
+            release.Set();
+            SpinWait.SpinUntil(() => seen.Count == 2, 2000);
+            Assert.Equal(new[] { 1, 3 }, seen.ToArray());
+        }
+
         [Fact]
         public void TaskWrappers_ReportRunCancelTimeoutAndFault()
         {

@@ -34,9 +34,13 @@ namespace Rendatro.Asynchrony
         public bool Post(TMessage message)
         {
             // After Complete, posts are refused: the message is not queued and false is returned.
-            if (m_completed) return false;
+            // The lock keeps Complete from falling between the check and the enqueue.
+            lock (IncomingLock)
+            {
+                if (m_completed) return false;
 
-            m_messages.Enqueue(message);
+                m_messages.Enqueue(message);
+            }
 
             return true;
         }
@@ -45,7 +49,8 @@ namespace Rendatro.Asynchrony
         {
             if (m_completed) return;
 
-            m_completed = true;
+            lock (IncomingLock)
+                m_completed = true;
         }
 
         public Task Completion
@@ -79,7 +84,7 @@ namespace Rendatro.Asynchrony
                 // Completion is replaced on every restart, so a task read earlier may fault while
                 // processing continues on a newer one.
                 m_completion = new Task(PropagateProcess, TaskCreationOptions.LongRunning);
-                // restarts the propagation when the task ends before completion.
+                // restarts the propagation when the task ends before completion or leaves messages.
                 m_completion.ContinueWith(OnPropagationTaskCompleted, TaskContinuationOptions.ExecuteSynchronously);
                 m_completion.Start();
             }
@@ -91,7 +96,7 @@ namespace Rendatro.Asynchrony
 
             // The restart comes before the fault callback, so processing resumes even if the
             // callback throws.
-            if (!m_completed)
+            if (!m_completed || !m_messages.IsEmpty)
                 RunPropagationTask();
 
             var callback = m_callOnFauled;

@@ -281,6 +281,8 @@ namespace Rendatro.Logging
 		#region ⱺ  Declarations ⱺ
 
 		StreamWriter writer = null;
+		// Held around every use of writer: WriteDirectly writes on the caller's thread.
+		readonly object writerLock = new object();
 		string logDirectory;
 
 		#endregion
@@ -382,10 +384,13 @@ namespace Rendatro.Logging
 		{
 			base.Stop();
 
-			if (writer != null)
-				writer.Close();
-			// The next WriteOut after a Start opens a new writer.
-			writer = null;
+			lock (writerLock)
+			{
+				if (writer != null)
+					writer.Close();
+				// The next WriteOut after a Start opens a new writer.
+				writer = null;
+			}
 		}
 
 		#endregion
@@ -403,24 +408,28 @@ namespace Rendatro.Logging
 		{
 			// Skipped until the first queued write has opened the file, so calls before that are
 			// dropped.
-			if (writer != null)
-				base.WriteDirectly(entry, severity);
+			lock (writerLock)
+				if (writer != null)
+					base.WriteDirectly(entry, severity);
 		}
 
 		#endregion
 		protected override void WriteOut(string entry)
 		{
-			if (writer == null)
-				EnsureFileStream();
-
-			if (DayChanged())
+			lock (writerLock)
 			{
-				BuildFullLogFileName();
-				EnsureFileStream();
+				if (writer == null)
+					EnsureFileStream();
+
+				if (DayChanged())
+				{
+					BuildFullLogFileName();
+					EnsureFileStream();
+				}
+
+
+				writer.WriteLine(entry);
 			}
-
-
-			writer.WriteLine(entry);
 		}
 	}
 

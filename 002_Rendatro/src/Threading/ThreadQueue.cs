@@ -240,7 +240,7 @@ namespace Rendatro.Threading
     [SecurityPermissionAttribute(SecurityAction.Demand, ControlThread = true)]
     public bool QueueUserWorkItem(ThreadStart start)
     {
-      // The worker is a background thread. The return value is always true in this code.
+      // The worker is a background thread. False is returned when MaxQueuedThreads items already wait.
       return EnqueueInternal(start, null, false, true);
     }
 
@@ -260,7 +260,13 @@ namespace Rendatro.Threading
       Thread thread = CreateThreadInternal(start, background, null, ThreadPriority.Normal, ApartmentState.Unknown, 0);
       ThreadController controller = new ThreadController(thread, parameter, useParam);
 
-      q.Enqueue(controller);
+      lock (q)
+      {
+        // A positive limit refuses the item while that many wait to be started. UNLIMITED skips the check.
+        if (MaxQueuedThreads > 0 && q.Count >= MaxQueuedThreads)
+          return false;
+        q.Enqueue(controller);
+      }
 
       return true;
     }

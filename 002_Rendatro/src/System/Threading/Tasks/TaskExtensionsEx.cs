@@ -197,13 +197,13 @@ namespace System.Threading.Tasks
 
             var support = new TaskExtendSupport();
             // The holder lets the callback reach the RegisteredWaitHandle, which exists only after
-            // RegisterWaitForSingleObject returns. executeOnlyOnce is true, so the callback runs
-            // at most once.
-            support.Handle = ThreadPool.RegisterWaitForSingleObject(((IAsyncResult)task).AsyncWaitHandle,
+            // RegisterWaitForSingleObject returns; the lock holds the callback back until it is
+            // stored. executeOnlyOnce is true, so the callback runs at most once.
+            lock (support) support.Handle = ThreadPool.RegisterWaitForSingleObject(((IAsyncResult)task).AsyncWaitHandle,
                 (state, timedOut) =>
                 {
                     Debug.Print("WaitOrTimerCallback timeout: {0}", timedOut);
-                    (state as TaskExtendSupport).Handle.Unregister(null);
+                    lock (state) (state as TaskExtendSupport).Handle.Unregister(null);
                     // timedOut is true only when the timeout elapses before the task's wait handle
                     // is signalled. A task that finishes first never triggers onTimeout.
                     if (timedOut)
@@ -223,12 +223,12 @@ namespace System.Threading.Tasks
         public static Task CancelAfterEx(this Task task, int millisecondsTimeout, CancellationTokenSource canceller)
         {
             var support = new TaskExtendSupport();
-            support.Handle = ThreadPool.RegisterWaitForSingleObject(
+            lock (support) support.Handle = ThreadPool.RegisterWaitForSingleObject(
                 ((IAsyncResult)task).AsyncWaitHandle,
                 (state, timedOut) =>
                 {
                     Debug.Print("WaitOrTimerCallback timeout: {0}", timedOut);
-                    (state as TaskExtendSupport).Handle.Unregister(null);
+                    lock (state) (state as TaskExtendSupport).Handle.Unregister(null);
                     if (timedOut)
                     {
                         // Any exception from Cancel is swallowed, including one from a disposed
