@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using Rendatro.Messaging;
 using Rendatro.Messaging.Common;
 using Rendatro.Messaging.Core;
@@ -65,6 +67,42 @@ namespace Rendatro.Tests
             Assert.Equal(12.5, mass.Mass);
             Assert.Equal("g", mass.Unit);
             Assert.Null(((CommonMessage)text.InternalDecode<TrivialMessage>(buffer.WaitForMessage(1000))).TryCast<MassMessage>());
+        }
+
+        // L16: marks equal by content hash alike; an end mark of repeated bytes ends a frame once, and the next byte starts the next frame.
+        [Fact]
+        public void EnvelopeBuffer_RepeatedEndMarkAndEqualMarks()
+        {
+            var marks = new EnvelopeMarks(null, new byte[] { 0x2A, 0x2A });
+            Assert.Contains(marks.Clone(), new HashSet<EnvelopeMarks> { marks });
+            var buffer = new EnvelopeBuffer(new MessageEnvelopment(marks));
+            buffer.Append(Encoding.ASCII.GetBytes("AB***CD**"));
+            Assert.Equal("AB**", Encoding.ASCII.GetString((byte[])buffer.WaitForMessage(1000)));
+            Assert.Equal("*CD**", Encoding.ASCII.GetString((byte[])buffer.WaitForMessage(1000)));
+        }
+
+        // A reply and the max timeout completing a receive at the same moment: only one of them completes it.
+        [Fact]
+        public void MessageReceiving_CompletesOnceWhenReplyAndTimeoutMeet()
+        {
+            MessageReceiving<string> r = null;
+            int calls = 0, twice = 0;
+            var go = new Barrier(2);
+            var timer = new Thread(() => { while (true) { go.SignalAndWait(); if (r == null) return; r.TrySetTimedOut(); go.SignalAndWait(); } });
+            timer.Start();
+            for (int i = 0; i < 5000; i++)
+            {
+                calls = 0;
+                r = new MessageReceiving<string>(() => Interlocked.Increment(ref calls));
+                go.SignalAndWait();
+                r.TrySetResult("x");
+                go.SignalAndWait();
+                if (calls != 1) twice++;
+            }
+            r = null;
+            go.SignalAndWait();
+            timer.Join();
+            Assert.Equal(0, twice);
         }
 
         // L17: a THB sensor reply read back from its frame gives the module and its air density.

@@ -209,33 +209,32 @@ namespace Rendatro.Messaging
 
             // The exception is stored only if this call is the one that completes the operation.
             if (!_completionEvent.IsSet)
-            {
-                SetCompleted(ExchangingStatus.Faulted);
-
-                if (_status == ExchangingStatus.Faulted)
-                    _exception = exception;
-            }
+                SetCompleted(ExchangingStatus.Faulted, exception);
 
             return _status == ExchangingStatus.Faulted;
         }
 
-        private void SetCompleted(ExchangingStatus status)
+        private void SetCompleted(ExchangingStatus status, Exception exception = null)
         {
             // Any pending timeout is stopped on every completion attempt, including a repeated
             // one.
             if (_maxTimeout != null)
                 _maxTimeout.Dispose();
 
-            // Only the first completion counts; later calls change neither the status nor the
-            // time.
-            if (_completionEvent.IsSet)
-                return;
+            lock (_completionEvent)
+            {
+                // Only the first completion counts; later calls change neither the status nor the
+                // time.
+                if (_completionEvent.IsSet)
+                    return;
 
-            _status = status;
-            _completionTime = DateTime.Now;
-            // Status and time are set before the event is signalled, so a waiter that wakes up
-            // sees their final values.
-            _completionEvent.Set();
+                _status = status;
+                _exception = exception;
+                _completionTime = DateTime.Now;
+                // Status, exception and time are set before the event is signalled, so a waiter
+                // that wakes up sees their final values.
+                _completionEvent.Set();
+            }
 
             if (_completionCallback == null)
                 return;

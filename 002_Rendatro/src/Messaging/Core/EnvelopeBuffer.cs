@@ -327,7 +327,7 @@ public class EnvelopeBuffer
                         if (_buffer[cur + i] != segment.Array[i]) { matches = false; break; }
                     }
 
-                    if (matches) ret.Add(cur);
+                    if (matches) { ret.Add(cur); cur += segment.Count - 1; }
                 }
             }
         }
@@ -336,7 +336,8 @@ public class EnvelopeBuffer
     }
 
     /// <summary>
-    /// Same contract as the instance overload, but it scans a separate array from index 0.
+    /// Same contract as the instance overload, but it scans a separate array from index 0 and
+    /// also reports overlapping matches.
     /// </summary>
     internal static int[] SearchAll(byte[] array, ByteSegment toSearch)
     {

@@ -113,7 +113,7 @@ public sealed class EnvelopeMarks
         }
         return true;
     }
-    public override int GetHashCode() { return _begin.GetHashCode() ^ _begin.Length ^ _end.GetHashCode() ^ _end.Length; }
+    public override int GetHashCode() { return _begin.ToHex().GetHashCode() ^ _begin.Length ^ _end.ToHex().GetHashCode() ^ _end.Length; }
 
     public override string ToString()
     {
