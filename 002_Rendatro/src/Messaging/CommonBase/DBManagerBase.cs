@@ -152,6 +152,8 @@ namespace Rendatro.Messaging.CommonBase
             // Always forced off, whatever the settings string says.
             Settings.KeepConnected = false;
 
+            // Detached from the stream of an earlier Setup: the handler reads only the current one.
+            if (Communication != null) Communication.StateChanged -= Communication_StateChanged;
             Communication = ManagedStreamBuilder.CreateManagedStream(Settings);
             // Removing first keeps this handler attached to the stream only once.
             Communication.StateChanged -= Communication_StateChanged;

@@ -219,7 +219,7 @@ namespace Rendatro.Messaging.Core
 			}
 			catch { }
 			// Waits for the worker to exit after it has cancelled the remaining requests.
-			_completionQueueTask.Task.Wait();
+			if (_completionQueueTask != null) _completionQueueTask.Task.Wait();
 		}
 
 		protected sealed override Message InternalEncode(Envelope envelope)
