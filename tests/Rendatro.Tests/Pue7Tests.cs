@@ -30,6 +30,7 @@ namespace Rendatro.Tests
             var status = new Pue7Status { masa = "1.5", NrSerii = "A", BarcodeValue = "" };
             bytes = status.Serializer.Serialize();
             Assert.Null(Pue7Status.Create(bytes.Take(bytes.Length - 9).ToArray()).BarcodeValue);
+            Assert.Null(GoodsRecord.Create(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF }));
 
             var reply = RendatroFrame.Create(((IFrameContent)new RendatroFrame(FrameDirection.Response, 1, "2", "1", "6", "17", "0")).AsBinary);
             var ctx = new DatabaseContext(RendatroFrame.Create(FrameDirection.Request, 1, "2", "1", "6"));

@@ -45,7 +45,8 @@ namespace Rendatro.Devices.PUE7.Synchronizer
         public static Pue7LabStatus Create(byte[] input)
         {
             Pue7LabStatus rv = new Pue7LabStatus();
-            rv.Serializer.Deserialize(input);
+            if (!rv.Serializer.Deserialize(input))
+                return null;
             return rv;
         }
         // suszarka

@@ -44,7 +44,8 @@ namespace Rendatro.Devices.PUE7.Synchronizer
         {
             var retVal = new Pue7Status();
 
-            retVal.Serializer.Deserialize(input);
+            if (!retVal.Serializer.Deserialize(input))
+                return null;
 
             return retVal;
         }
