@@ -7,7 +7,7 @@ namespace Communication.Tests
 {
     public class ConnectionStringTests
     {
-        // C1: build, format, parse back and validate both media.
+        // Build, format, parse back and validate both media.
         [Fact]
         public void EthernetAndSerialStringsRoundTrip()
         {

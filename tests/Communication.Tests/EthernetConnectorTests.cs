@@ -58,7 +58,6 @@ namespace Communication.Tests
             return client;
         }
 
-        // C2
         [Fact]
         public void ConnectSendWaitForReplyAndDisconnect()
         {

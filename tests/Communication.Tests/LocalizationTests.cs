@@ -7,7 +7,6 @@ namespace Communication.Tests
 {
     public class LocalizationTests
     {
-        // C6
         [Fact]
         public void DelegateLocalizesCategoryNameAndDescription()
         {

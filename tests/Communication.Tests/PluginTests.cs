@@ -20,7 +20,6 @@ namespace Communication.Tests
 
         public void Dispose() => Directory.Delete(dir, true);
 
-        // C5
         [Fact]
         public void PluginTypesAreFoundInTheFolderAndCreated()
         {

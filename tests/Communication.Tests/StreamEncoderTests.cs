@@ -17,7 +17,6 @@ namespace Communication.Tests
             protected override short Version => 1;
         }
 
-        // C4
         [Fact]
         public void CodePageEventsAndPropertyChanges()
         {
