@@ -37,28 +37,28 @@ namespace Rendatro.Communication.Common
 
             // The settings are kept for GetConnectionString.
             this._csb = new ConnectionStringBuilder(); 
-            ConnectionStringBuilder expr_85 = this._csb;
-            expr_85.MediumType = MediumType.Serial;
-            expr_85.SerialPortName = portName;
-            expr_85.SerialBaudRate = baudRate;
-            expr_85.SerialParity = parity;
-            expr_85.SerialDataBits = dataBits;
-            expr_85.SerialStopBits = stopBits;
-            expr_85.SerialHandshake = handshake;
+            ConnectionStringBuilder builder = this._csb;
+            builder.MediumType = MediumType.Serial;
+            builder.SerialPortName = portName;
+            builder.SerialBaudRate = baudRate;
+            builder.SerialParity = parity;
+            builder.SerialDataBits = dataBits;
+            builder.SerialStopBits = stopBits;
+            builder.SerialHandshake = handshake;
                 
              
             // The enums are cast to int, so the SerialBaudRate and SerialDataBits values must
             // equal the numeric rate and bit count.
             this._serial = new SerialPort(portName, (int)baudRate, parity, (int)dataBits, stopBits);
-            SerialPort expr_FC = this._serial;
-            expr_FC.Handshake = handshake;
-            expr_FC.ReadBufferSize = 8192;
-            expr_FC.WriteBufferSize = 8192;
+            SerialPort port = this._serial;
+            port.Handshake = handshake;
+            port.ReadBufferSize = 8192;
+            port.WriteBufferSize = 8192;
             // -1 means reads and writes wait with no time limit.
-            expr_FC.ReadTimeout = -1;
-            expr_FC.WriteTimeout = -1;
+            port.ReadTimeout = -1;
+            port.WriteTimeout = -1;
             // Data is read by polling in ReadingThread, not through DataReceived.
-            expr_FC.ReceivedBytesThreshold = 1;
+            port.ReceivedBytesThreshold = 1;
 
             this._isConnected = false;
             
