@@ -706,13 +706,12 @@ namespace Rendatro.Communication.Common
         protected override string GetConnectionString()
         {
             // The connection string is built only from the medium, the host and the port.
-            var b = new ConnectionStringBuilder();
-            ConnectionStringBuilder expr = b;
-            expr.MediumType = MediumType.Ethernet;
-            expr.EthernetHost = _hostName;
-            expr.EthernetPort = _port;
+            var builder = new ConnectionStringBuilder();
+            builder.MediumType = MediumType.Ethernet;
+            builder.EthernetHost = _hostName;
+            builder.EthernetPort = _port;
 
-            return b.ConnectionString;
+            return builder.ConnectionString;
         }
 
         // Public Methods (2) 
