@@ -688,18 +688,18 @@ namespace Rendatro.Communication.Common
         private void ConfigureSocket(ref Socket socket)
         {
          
-            Socket argobject = socket;
-            argobject.ReceiveBufferSize = IO_BUFFER_SIZE;
-            argobject.ReceiveTimeout = IO_TIMEOUT;
-            argobject.SendBufferSize = IO_BUFFER_SIZE;
-            argobject.SendTimeout = IO_TIMEOUT;
+            Socket target = socket;
+            target.ReceiveBufferSize = IO_BUFFER_SIZE;
+            target.ReceiveTimeout = IO_TIMEOUT;
+            target.SendBufferSize = IO_BUFFER_SIZE;
+            target.SendTimeout = IO_TIMEOUT;
             // Linger is off, so Close returns immediately.
-            argobject.LingerState = new LingerOption(false, 0);
+            target.LingerState = new LingerOption(false, 0);
             // Small commands go out at once instead of being held back for coalescing.
-            argobject.NoDelay = true;
+            target.NoDelay = true;
             // Blocking sends wait for up to SendTimeout. IsConnectedInternal switches modes only
             // for the duration of its probe.
-            argobject.Blocking = true;
+            target.Blocking = true;
 
         }
 
