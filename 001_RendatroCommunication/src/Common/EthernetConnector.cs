@@ -252,7 +252,6 @@ namespace Rendatro.Communication.Common
         {
             get
             {
-                bool res = false;
                 if (this._socket == null)
                     return false;
 
@@ -570,8 +569,6 @@ namespace Rendatro.Communication.Common
         /// <returns></returns>
         private SocketException ConnectAsync(ref Socket socket, string hostname, int port, int timeout = 5000)
         {
-            var timeStart = DateTime.Now;
-
             IAsyncResult ar = null;
 
             ar = socket.BeginConnect(hostname, port, null, null);
@@ -665,14 +662,12 @@ namespace Rendatro.Communication.Common
             }
             catch (SocketException ex) 
             {
-                var exSocket = ex;
                 this.IsConnectionSuccessful = false;
-                socketexception = exSocket;
+                socketexception = ex;
                 
             }
             catch (ObjectDisposedException ex2)
             {
-                var exSocket2 = ex2;
                 this.IsConnectionSuccessful = false;
                 this.socketexception = new SocketException(10065);
             }
