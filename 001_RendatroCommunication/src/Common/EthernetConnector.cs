@@ -276,7 +276,7 @@ namespace Rendatro.Communication.Common
                         var errorCode = ex.NativeErrorCode;
                         // Error code 10035 from the non-blocking send is taken as still connected.
                         // Any other socket error marks the link lost.
-                        if (errorCode.Equals(10035))
+                        if (errorCode.Equals((int)SocketError.WouldBlock))
                         {
                             this._isConnected = true;
                             return true;
@@ -567,7 +567,7 @@ namespace Rendatro.Communication.Common
         /// <param name="port">Port to connect</param>
         /// <param name="timeout">Connection timeout in mS. (defoult 5000)</param>
         /// <returns></returns>
-        private SocketException ConnectAsync(ref Socket socket, string hostname, int port, int timeout = 5000)
+        private SocketException ConnectAsync(ref Socket socket, string hostname, int port, int timeout = CONNECTION_TIMEOUT)
         {
             IAsyncResult ar = null;
 
@@ -599,10 +599,10 @@ namespace Rendatro.Communication.Common
             // A connected socket maps to the IsConnected code that Connect tests for. Any other
             // code counts as failure.
             if (socket.Connected)
-                return new SocketException(10056);
+                return new SocketException((int)SocketError.IsConnected);
             else
             {
-                return new SocketException(10060);
+                return new SocketException((int)SocketError.TimedOut);
             }
 
         }
@@ -615,7 +615,7 @@ namespace Rendatro.Communication.Common
         /// <param name="port">Port to connect</param>
         /// <param name="timeout">Connection timeout in mS. (defoult 5000)</param>
         /// <returns></returns>
-        private SocketException ConnectAsync2(ref Socket socket, string hostname, int port, int timeout = 5000)
+        private SocketException ConnectAsync2(ref Socket socket, string hostname, int port, int timeout = CONNECTION_TIMEOUT)
         {
             // Results arrive through ConnectAsyncRespond and TimeoutObject. The result codes mean
             // the same as in ConnectAsync.
@@ -628,19 +628,19 @@ namespace Rendatro.Communication.Common
             if (TimeoutObject.WaitOne(timeout, false))
             {
                 if (IsConnectionSuccessful)
-                    return new SocketException(10056);
+                    return new SocketException((int)SocketError.IsConnected);
                 else if (!(socketexception == null))
                     return this.socketexception;
                 else
                 {
-                    return new SocketException(10060);
+                    return new SocketException((int)SocketError.TimedOut);
                 }
             }
             else
             {
                 // On timeout the socket is closed so that the pending connect ends.
                 socket.Close();
-                return new SocketException(10060);
+                return new SocketException((int)SocketError.TimedOut);
             }
         }
 
@@ -669,7 +669,7 @@ namespace Rendatro.Communication.Common
             catch (ObjectDisposedException ex2)
             {
                 this.IsConnectionSuccessful = false;
-                this.socketexception = new SocketException(10065);
+                this.socketexception = new SocketException((int)SocketError.HostUnreachable);
             }
             finally
             {
