@@ -54,9 +54,9 @@ namespace Rendatro.Communication.Common
             port.Handshake = handshake;
             port.ReadBufferSize = 8192;
             port.WriteBufferSize = 8192;
-            // -1 means reads and writes wait with no time limit.
-            port.ReadTimeout = -1;
-            port.WriteTimeout = -1;
+            // Reads and writes wait with no time limit.
+            port.ReadTimeout = SerialPort.InfiniteTimeout;
+            port.WriteTimeout = SerialPort.InfiniteTimeout;
             // Data is read by polling in ReadingThread, not through DataReceived.
             port.ReceivedBytesThreshold = 1;
 
