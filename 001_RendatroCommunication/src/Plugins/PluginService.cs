@@ -102,8 +102,8 @@ namespace Rendatro.Communication.Plugins {
 
 		public PluginService(string typeFullName, ExamineType examineAs, string directoryPath) {
 
-			lockFind = RuntimeHelpers.GetObjectValue(new object());
-			lockFill = RuntimeHelpers.GetObjectValue(new object());
+			lockFind = new object();
+			lockFill = new object();
 
 			_path = directoryPath;
 			_typeFullName = typeFullName;
