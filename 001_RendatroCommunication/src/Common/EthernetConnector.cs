@@ -262,11 +262,11 @@ namespace Rendatro.Communication.Common
                     try
                     {
 
-                        var tmp = new byte[1]; 
+                        var probe = new byte[1]; 
                         // Non-blocking so the probe cannot stall. The original mode is restored in
                         // finally.
                         this._socket.Blocking = false;
-                        this._socket.Send(tmp, 0, SocketFlags.None);
+                        this._socket.Send(probe, 0, SocketFlags.None);
                         this._isConnected = true;
                         return true;
 
