@@ -354,10 +354,9 @@ namespace Rendatro.Communication.Service.Manager
 
         public static bool DecodeBoolean(string code)
         {
-            string temp = FromBase64ASCII(code);
             // An empty field decodes to an empty string, which bool.Parse rejects with an
             // exception.
-            return bool.Parse(temp);
+            return bool.Parse(FromBase64ASCII(code));
         }
 
         public static byte[] FrameEncode(DST destination, CMD cmd, string base64)
