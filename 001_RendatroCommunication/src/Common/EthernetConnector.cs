@@ -274,7 +274,7 @@ namespace Rendatro.Communication.Common
                     catch (SocketException ex)
                     {
                         var errorCode = ex.NativeErrorCode;
-                        // Error code 10035 from the non-blocking send is taken as still connected.
+                        // WouldBlock from the non-blocking send is taken as still connected.
                         // Any other socket error marks the link lost.
                         if (errorCode.Equals((int)SocketError.WouldBlock))
                         {
