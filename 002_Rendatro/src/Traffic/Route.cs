@@ -33,17 +33,17 @@ namespace Rendatro.Traffic
             }
         }
 
-        private Int64 sk;
+        private Int64 address;
 
         /// <summary>
         /// Zwraca lub ustawia adres trasy.
         /// </summary>
         public Int64 Address
         {
-            get { return this.sk; }
+            get { return this.address; }
             // Any long is accepted, including negative values, which GetContent writes with their
             // minus sign.
-            protected internal set { this.sk = value; }
+            protected internal set { this.address = value; }
         }
 
         internal Route(string content)
