@@ -46,15 +46,15 @@ namespace Rendatro.Traffic.Generic
             this.Param = param;
         }
 
-		private Arg1 rz;
+		private Arg1 argument_1;
 
         /// <summary>
         /// Drugi argument w nag³ówku ramki.
         /// </summary>
 		public Arg1 Argument1
 		{
-			get { return this.rz; }
-			set  {  this.rz = value;  }
+			get { return this.argument_1; }
+			set  {  this.argument_1 = value;  }
 		}
 
         /// <summary>
@@ -175,15 +175,15 @@ namespace Rendatro.Traffic.Generic
             this.Param = param;
         }
 
-        private Arg2 sa;
+        private Arg2 argument_2;
 
         /// <summary>
         /// Trzeci argument nag³ówka ramki.
         /// </summary>
         public Arg2 Argument2
         {
-            get { return this.sa; }
-            set { this.sa = value; }
+            get { return this.argument_2; }
+            set { this.argument_2 = value; }
         }
         /// <summary>
         /// Zwraca tablicê wszystkich argumentów.
