@@ -48,37 +48,37 @@ namespace Rendatro.Traffic.Generic
             this.Body = body;
         }
 
-        private Route sc;
+        private Route route;
 
         /// <summary>
         /// Zwraca konkretny przypadek trasy zapytania.
         /// </summary>
         public Route Route
         {
-            get { return this.sc; }
-            private set { this.sc = value; }
+            get { return this.route; }
+            private set { this.route = value; }
         }
 
-        private THeader sd;
+        private THeader header;
 
         /// <summary>
         /// Zwraca nag³ówek ramki.
         /// </summary>
         public THeader Header
         {
-            get { return this.sd; }
-            set { this.sd = value; }
+            get { return this.header; }
+            set { this.header = value; }
         }
 
-        private TBody se;
+        private TBody body;
 
         /// <summary>
         /// Zwraca zawartoœæ ramki.
         /// </summary>
         public TBody Body
         {
-            get { return this.se; }
-            set { this.se = value; }
+            get { return this.body; }
+            set { this.body = value; }
         }
 
         /// <summary>
@@ -268,15 +268,15 @@ namespace Rendatro.Traffic.Generic
             this.State = state;
         }
 
-        private TState sf;
+        private TState state;
 
         /// <summary>
         /// Zwraca stan ramki.
         /// </summary>
         public TState State
         {
-            get { return this.sf; }
-            set { this.sf = value; }
+            get { return this.state; }
+            set { this.state = value; }
         }
 
         /// <summary>
