@@ -20,48 +20,48 @@ namespace Rendatro.Traffic
             this.State = state;
         }
 
-        private Route sg;
+        private Route route;
 
         /// <summary>
         /// Spos³b postêpowania i adresacji ramki.
         /// </summary>
         public Route Route
         {
-            get { return this.sg; }
-            private set { this.sg = value; }
+            get { return this.route; }
+            private set { this.route = value; }
         }
 
-        private Header sh;
+        private Header header;
 
         /// <summary>
         /// Nag³ówek ramki.
         /// </summary>
         public Header Header
         {
-            get { return this.sh; }
-            private set { this.sh = value; }
+            get { return this.header; }
+            private set { this.header = value; }
         }
 
-        private Core.BodyContent si;
+        private Core.BodyContent body;
 
         /// <summary>
         /// Opcjonalna zawartoœæ ramki.
         /// </summary>
         public Core.BodyContent Body
         {
-            get { return this.si; }
-            private set { this.si = value; }
+            get { return this.body; }
+            private set { this.body = value; }
         }
 
-        private Core.State sj;
+        private Core.State state;
 
         /// <summary>
         /// Opcjonalny stan ramki. Informuje o czym, jakimœ warunku.
         /// </summary>
         public Core.State State
         {
-            get { return this.sj; }
-            private set { this.sj = value; }
+            get { return this.state; }
+            private set { this.state = value; }
         }
     }
 }
