@@ -36,9 +36,9 @@ public sealed class EnvelopeMarks
         if (end.Length == 0) throw new ArgumentException("end marker can't be empty");
 
         int i;
-        byte[] array;
-        byte[] array2;
-        int num;
+        byte[] shorter;
+        byte[] longer;
+        int lastStart;
         int j;
         byte[] cloneInternal;
 
@@ -62,25 +62,24 @@ public sealed class EnvelopeMarks
                 for (i = 0; i < _begin.Length; i++) if (_begin[i] != _end[i]) return;
                 throw new ArgumentException("The merkers are the same");
             }
-            // array is the shorter marker and array2 the longer. Every start position 0..num of
-            // array2 is tested for a full match of array.
-            array = _begin;
-            array2 = _end;
+            // Every start position 0..lastStart of longer is tested for a full match of shorter.
+            shorter = _begin;
+            longer = _end;
             if (_begin.Length > _end.Length)
             {
-                array = _end;
-                array2 = _begin;
+                shorter = _end;
+                longer = _begin;
             }
-            num = array2.Length - array.Length;
-            for (i = 0; i <= num; i++)
+            lastStart = longer.Length - shorter.Length;
+            for (i = 0; i <= lastStart; i++)
             {
-                for (j = 0; j < array.Length; j++)
+                for (j = 0; j < shorter.Length; j++)
                 {
-                    if (array[j] != array2[i + j]) break;
+                    if (shorter[j] != longer[i + j]) break;
                 }
                 // The inner loop reached the end without a mismatch, so the shorter marker lies
                 // inside the longer one.
-                if (j == array.Length) throw new ArgumentException("Jeden z markerow zawiera sie w drugim !");
+                if (j == shorter.Length) throw new ArgumentException("Jeden z markerow zawiera sie w drugim !");
             }
         }
     }
