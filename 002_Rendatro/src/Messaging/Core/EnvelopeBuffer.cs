@@ -388,7 +388,7 @@ public class EnvelopeBuffer
         /// czy aktualny bufor posiada początek i koniec ramki
         if (_dataSize < _endOfFrame.Count) return null;
 
-        List<byte[]> LIST = new List<byte[]>();
+        List<byte[]> frames = new List<byte[]>();
 
         // Scanning starts at _endCheckingIndex, so bytes already checked on earlier appends are
         // not rescanned.
@@ -403,19 +403,19 @@ public class EnvelopeBuffer
         int copied = 0;
 
         int moveSize;
-        byte[] Data;
+        byte[] frame;
         for (int i = 0; i < pLen; i++)
         {
             // Example: end marker 2 bytes found at 3 and 9 gives frames of 5 bytes (0..4) and 6
             // bytes (5..10).
             moveSize = points[i] + _endOfFrame.Count - copied;
 
-            Data = new byte[moveSize];
-            Buffer.BlockCopy(_buffer, copied, Data, 0, moveSize);
+            frame = new byte[moveSize];
+            Buffer.BlockCopy(_buffer, copied, frame, 0, moveSize);
             copied += moveSize;
             _dataSize -= moveSize;
 
-            LIST.Add(Data);
+            frames.Add(frame);
         }
 
         _endCheckingIndex = 0;
@@ -423,7 +423,7 @@ public class EnvelopeBuffer
         if (_dataSize > 0) Buffer.BlockCopy(_buffer, copied, _buffer, 0, _dataSize);
         if (_dataSize >= _endOfFrame.Count) _endCheckingIndex = _dataSize - this._endOfFrame.Count;
 
-        return LIST;
+        return frames;
     }
 
     private void AnalizeBuffer_EndOnly()
