@@ -44,7 +44,7 @@ namespace Rendatro.Messaging.R_WLC_X.DB
 
             // Request layout is a fixed "2", the table, the action as a number, then any
             // arguments. Table 5 read at position 3 gives "2", "5", the ReadByIndex number, "3".
-            message.Data.Add(2.ToString());
+            message.Data.Add(((int)R_WLC_X_MessageSubclass.DatabaseClass).ToString());
             message.Data.Add(table.ToString());
             message.Data.Add(((int)action).ToString());
 

@@ -68,7 +68,7 @@ namespace Rendatro.Messaging.Y2.DB
 
             // Field order is a fixed "2", then the table and the action as integers, then args.
             // For example, ReadByID with id 42 gives ["2", (int)table, (int)action, "42"].
-            message.Data.Add(2.ToString());
+            message.Data.Add(((int)Y2MessageSubclass.DatabaseClass).ToString());
             message.Data.Add(((int)table).ToString());
             message.Data.Add(((int)action).ToString());
 
