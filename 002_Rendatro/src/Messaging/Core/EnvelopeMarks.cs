@@ -116,9 +116,7 @@ public sealed class EnvelopeMarks
 
     public override string ToString()
     {
-        StringBuilder builder;
-        (builder = new StringBuilder()).AppendFormat("[{0};{1}]", _begin.ToHex(), _end.ToHex());
-        return builder.ToString();
+        return new StringBuilder().AppendFormat("[{0};{1}]", _begin.ToHex(), _end.ToHex()).ToString();
     }
 
     /// <summary>

@@ -157,8 +157,7 @@ namespace Rendatro.Messaging.Core
         /// <returns>Dekodowanie wiadomość</returns>
         internal TMessage InternalDecode<TMessage>(byte[] envelope) where TMessage : Message, new()
         {
-            Envelope ev = InternalCreateEnvelope(envelope);
-            return this.InternalDecode<TMessage>(ev);
+            return this.InternalDecode<TMessage>(InternalCreateEnvelope(envelope));
         }
 
         /// <summary>

@@ -35,9 +35,7 @@ namespace Rendatro.Messaging.THBR
             v[3] = Convert.ToInt32(hex.Substring(6, 2), 16);
             v[4] = Convert.ToInt32(hex.Substring(8, 2), 16);
             v[5] = Convert.ToInt32(hex.Substring(10, 2), 16);
-            DateTime dt = new DateTime(v[2], v[1], v[0], v[3], v[4], v[5]);
-
-            return dt;
+            return new DateTime(v[2], v[1], v[0], v[3], v[4], v[5]);
         }
 
         /// <summary>
