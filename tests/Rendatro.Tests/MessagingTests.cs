@@ -27,7 +27,7 @@ namespace Rendatro.Tests
             return env.InternalDecode<T>((byte[])env.InternalEncode(m));
         }
 
-        // L16: two checksummed frames, cut anywhere (CR and LF apart), come out of the buffer and read back.
+        // Two checksummed frames, cut anywhere (CR and LF apart), come out of the buffer and read back.
         [Fact]
         public void EnvelopeBuffer_CutsChecksumFramesFromStream()
         {
@@ -69,7 +69,7 @@ namespace Rendatro.Tests
             Assert.Null(((CommonMessage)text.InternalDecode<TrivialMessage>(buffer.WaitForMessage(1000))).TryCast<MassMessage>());
         }
 
-        // L16: marks equal by content hash alike; an end mark of repeated bytes ends a frame once, and the next byte starts the next frame.
+        // Marks equal by content hash alike; an end mark of repeated bytes ends a frame once, and the next byte starts the next frame.
         [Fact]
         public void EnvelopeBuffer_RepeatedEndMarkAndEqualMarks()
         {
@@ -105,7 +105,7 @@ namespace Rendatro.Tests
             Assert.Equal(0, twice);
         }
 
-        // L17: a THB sensor reply read back from its frame gives the module and its air density.
+        // A THB sensor reply read back from its frame gives the module and its air density.
         [Fact]
         public void ThbSensorReply_CastsToModuleWithDensity()
         {
@@ -122,7 +122,7 @@ namespace Rendatro.Tests
             Assert.Equal((ThbMessageID)(-1), ThbCommands.GetMessageID("9\t9"));
         }
 
-        // L18: a THBR clock request and reply carry the date as 12 hex digits.
+        // A THBR clock request and reply carry the date as 12 hex digits.
         [Fact]
         public void ThbrClock_RequestAndReplyRoundTrip()
         {
@@ -146,7 +146,7 @@ namespace Rendatro.Tests
             Assert.Throws<InvalidOperationException>(() => new ThbrMessage(255, -100, "5", "6", "0").CastAsGetDeviceState());
         }
 
-        // L19: database requests of both families read back their table and action.
+        // Database requests of both families read back their table and action.
         [Fact]
         public void DbMessages_ReadTableAndActionBack()
         {
