@@ -1,6 +1,6 @@
 namespace Rendatro.Messaging.R_WLC_X.DB
 {
-    namespace Rendatro.Messaging.R_WLC_X.DB.WLC
+    namespace WLC
     {
         /// <summary>
         /// Table id's for scales' model WLC.
