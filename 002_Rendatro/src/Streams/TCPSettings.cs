@@ -14,9 +14,9 @@ namespace Rendatro.Streams
         /// Backing fields for Host, Port and KeepAlive. The setters store values without checks, so
         /// a null host or any port number is kept as given.
         /// </summary>
-        private string qp;
-        private int qq;
-        private bool qr;
+        private string host;
+        private int port;
+        private bool keepAlive;
 
         /// <summary>
         /// Inicjalizuj nowy obiekt TcpSettings z wartościami domyślnymi:
@@ -60,8 +60,8 @@ namespace Rendatro.Streams
         [LocalizedDescription("Nazwa zdalnego hosta TCP"), RefreshProperties(RefreshProperties.Repaint)]
         public string Host
         {
-            get { return this.qp; }
-            set { this.qp = value; }
+            get { return this.host; }
+            set { this.host = value; }
         }
 
         /// <summary>
@@ -74,8 +74,8 @@ namespace Rendatro.Streams
         [LocalizedDescription("Numer zdalnego portu TCP")]
         public int Port
         {
-            get { return this.qq; }
-            set { this.qq = value; }
+            get { return this.port; }
+            set { this.port = value; }
         }
 
         /// <summary>
@@ -88,8 +88,8 @@ namespace Rendatro.Streams
         [TypeConverter(typeof(LocalizedBooleanConverter)), LocalizedDisplayName("KeepAlive")]
         public bool KeepAlive
         {
-            get { return this.qr; }
-            set { this.qr = value; }
+            get { return this.keepAlive; }
+            set { this.keepAlive = value; }
         }
     }
 }
