@@ -29,8 +29,8 @@ namespace Rendatro.Streams
         /// Backing fields for Host and Port. They are read only when connecting, so changing them
         /// affects the next Open.
         /// </summary>
-        private string qs;
-        private int qt;
+        private string host;
+        private int port;
 
         /// <summary>
         /// Gniazdo TCP używane do połączenia.
@@ -78,8 +78,8 @@ namespace Rendatro.Streams
         /// <value>The host.</value>
         public string Host
         {
-            get { return this.qs; }
-            set { this.qs = value; }
+            get { return this.host; }
+            set { this.host = value; }
         }
 
         /// <summary>
@@ -88,8 +88,8 @@ namespace Rendatro.Streams
         /// <value>The port.</value>
         public int Port
         {
-            get { return this.qt; }
-            set { this.qt = value; }
+            get { return this.port; }
+            set { this.port = value; }
         }
 
         public bool KeepAlive
