@@ -127,7 +127,7 @@ namespace Rendatro.Streams
             try
             {
                 // When disabled, time and interval stay zero and only the off flag is sent.
-                if (inArray[0] == (byte)1)
+                if (inArray[0] == 1)
                 {
                     inArray[4] = (byte)(timeout & 255);
                     inArray[5] = (byte)(timeout >> 8 & 255);
@@ -140,7 +140,7 @@ namespace Rendatro.Streams
                 }
                 // Any failure while setting the options is swallowed, so opening proceeds with the
                 // socket defaults.
-                this.socket.IOControl(IOControlCode.KeepAliveValues, inArray, (byte[])null);
+                this.socket.IOControl(IOControlCode.KeepAliveValues, inArray, null);
                 this.socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, (int)inArray[0]);
             }
             catch { }
@@ -190,7 +190,7 @@ namespace Rendatro.Streams
 
             IAsyncResult async;
             async = this.socket.BeginConnect(this.Host, this.Port, null, null);
-            this.UpdateState(CommunicationState.Opening, (Exception)null, false);
+            this.UpdateState(CommunicationState.Opening, null, false);
             SpinWait spinner = new SpinWait();
             spinner.SpinOnce();
 
@@ -268,7 +268,7 @@ namespace Rendatro.Streams
             // Connect below blocks with no timeout of its own.
             if (this.State == CommunicationState.Opened)
                 throw new InvalidOperationException("Port already open");
-            this.UpdateState(CommunicationState.Opening, (Exception)null, false);
+            this.UpdateState(CommunicationState.Opening, null, false);
             try
             {
                 if (this.socket != null)
@@ -281,7 +281,7 @@ namespace Rendatro.Streams
 
                 this.socket.Connect(this.Host, this.Port);
                 UpdateKeepAlive();
-                this.UpdateState(CommunicationState.Opened, (Exception)null, false);
+                this.UpdateState(CommunicationState.Opened, null, false);
             }
             catch (Exception ex)
             {
@@ -307,7 +307,7 @@ namespace Rendatro.Streams
 
             try
             {
-                this.UpdateState(CommunicationState.Closing, (Exception)null, false);
+                this.UpdateState(CommunicationState.Closing, null, false);
                 // _doDisconnect is cleared after a WouldBlock read; in that case the socket is
                 // closed instead of disconnected.
                 if (this._doDisconnect)
@@ -317,7 +317,7 @@ namespace Rendatro.Streams
             }
             catch { }
             // Shutdown errors are ignored above, so the state always ends as Closed.
-            this.UpdateState(CommunicationState.Closed, (Exception)null, false);
+            this.UpdateState(CommunicationState.Closed, null, false);
         }
 
         public override int Available
