@@ -115,8 +115,7 @@ namespace Rendatro.Streaming
         /// </summary>
         protected static long SerializedDateTime(DateTime value)
         {
-            DateTime utcValue = value;
-            return utcValue.Ticks;
+            return value.Ticks;
         }
 
         public static string LimitStringSize(string value, int maxsize)
