@@ -601,8 +601,7 @@ namespace Rendatro.Streams
                     return new byte[0];
                 }
 
-                var result = bytes.CopyBytesInternal(0, readBytes);
-                return result;
+                return bytes.CopyBytesInternal(0, readBytes);
             }
         }
 
@@ -711,8 +710,7 @@ namespace Rendatro.Streams
 
                         if (val.EndsWith(endsWithValue))
                         {
-                            Byte[] valBytes = System.Text.Encoding.ASCII.GetBytes(val);
-                            return valBytes;
+                            return System.Text.Encoding.ASCII.GetBytes(val);
                         }
                     }
                     else
