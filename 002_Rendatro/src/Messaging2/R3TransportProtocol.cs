@@ -398,9 +398,7 @@ namespace Rendatro.Messaging2
 
                 if (errors.Count > 0)
                 {
-                    AggregateException err = new AggregateException(errors);
-
-                    throw err;
+                    throw new AggregateException(errors);
                 }
             }
 

@@ -233,8 +233,7 @@ namespace Rendatro.Messaging2
 
 				if (exceptions.Count > 0)
 				{
-					var aggregate = new AggregateException(exceptions);					
-					throw aggregate;
+					throw new AggregateException(exceptions);
 				}
 			}
 
