@@ -22,8 +22,7 @@ namespace Rendatro.Devices.PUE7.Database
 
                 // A null frame throws here; the catch returns false while finally still releases
                 // the waiter.
-                DatabaseResponse dbResponse = new DatabaseResponse(baseFrame);
-                response = dbResponse;
+                response = new DatabaseResponse(baseFrame);
 
                 state = ContextState.RespondExist;
                 ResponseTime = DateTime.Now;

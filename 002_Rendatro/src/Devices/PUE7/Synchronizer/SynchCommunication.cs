@@ -88,8 +88,7 @@ namespace Rendatro.Devices.PUE7.Synchronizer
             try
             {
                 response = null;
-                var r = new SynchResponse(baseFrame);
-                response = r;
+                response = new SynchResponse(baseFrame);
 
                 state = ContextState.RespondExist;
                 this.ResponseTime = DateTime.Now;
