@@ -43,7 +43,7 @@ namespace Rendatro.Tests
             Assert.True(done);
         }
 
-        // L20: two R3 packets, cut between CR and LF, are reassembled and read back as messages.
+        // Two R3 packets, cut between CR and LF, are reassembled and read back as messages.
         [Fact]
         public void R3Buffer_ReassemblesPacketsIntoMessages()
         {
@@ -76,7 +76,7 @@ namespace Rendatro.Tests
             Assert.Throws<InvalidCastException>(() => Provider.MessageFromBinary(new ArraySegment<byte>(new byte[] { 0x58, 0x30, 0x31, 0x53 })));
         }
 
-        // L21: R4 frames (start byte, big-endian length, XOR) are packed and rebuilt from 7-byte chunks.
+        // R4 frames (start byte, big-endian length, XOR) are packed and rebuilt from 7-byte chunks.
         [Fact]
         public void R4Buffer_ReassemblesPackedFrames()
         {
@@ -110,7 +110,7 @@ namespace Rendatro.Tests
             }
         }
 
-        // L20, L21: segments are equal only at the same place, even when their hashes agree; a new buffer holds no data.
+        // Segments are equal only at the same place, even when their hashes agree; a new buffer holds no data.
         [Fact]
         public void Segments_EqualByPlace_CommonBufferStartsEmpty()
         {
@@ -121,7 +121,7 @@ namespace Rendatro.Tests
             Assert.Equal(0, new CommonTransportProtocol().CreateBuffer().DataLength);
         }
 
-        // L22: a service over a TcpStream sends a request, receives replies, and runs again after Stop.
+        // A service over a TcpStream sends a request, receives replies, and runs again after Stop.
         [Fact]
         public void MessageService_SendsReceivesAndRunsAgainAfterStop()
         {
@@ -168,7 +168,7 @@ namespace Rendatro.Tests
             finally { listener.Stop(); }
         }
 
-        // L23: queued requests are answered one at a time; an unanswered one times out; cancelled ones never run.
+        // Queued requests are answered one at a time; an unanswered one times out; cancelled ones never run.
         [Fact]
         public void SyncExchange_AnswersInOrderTimesOutAndCancels()
         {
@@ -189,7 +189,7 @@ namespace Rendatro.Tests
             exchange.Stop();
         }
 
-        // L24: ITW panel requests, and the weight-display fields of a reply read back from its packet.
+        // ITW panel requests, and the weight-display fields of a reply read back from its packet.
         [Fact]
         public void ItwRequests_AndWeightDisplayReply()
         {

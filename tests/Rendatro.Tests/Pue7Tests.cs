@@ -14,7 +14,7 @@ namespace Rendatro.Tests
 
     public class Pue7Tests
     {
-        // L13: records serialized and read back (older, shorter ones too) and a database reply in its context.
+        // Records serialized and read back (older, shorter ones too) and a database reply in its context.
         [Fact]
         public void Pue7_RecordsRoundTripAndDatabaseReply()
         {

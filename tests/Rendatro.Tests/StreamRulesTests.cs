@@ -11,7 +11,7 @@ namespace Rendatro.Tests
 {
     public class StreamRulesTests
     {
-        // L1: options follow ',' or ';' in any case; a bad string throws from Parse, gives null
+        // Options follow ',' or ';' in any case; a bad string throws from Parse, gives null
         // from TryParse and leaves a builder as it was; each provider keeps its own settings.
         [Fact]
         public void Builder_ParsesOptionsAndRejectsBadStrings()
@@ -34,7 +34,7 @@ namespace Rendatro.Tests
             Assert.Equal("TCP//127.0.0.1:5000", (string)builder);
         }
 
-        // L2: a reply later than the read timeout throws TimeoutException and leaves the link
+        // A reply later than the read timeout throws TimeoutException and leaves the link
         // Opened; ReadTo and ReadToCrLf end on the terminator's last byte and keep NUL bytes;
         // DataRead reports the bytes; a peer closing mid-line ends the read with
         // EndOfStreamException and closes the stream, which Open connects again.
@@ -75,7 +75,7 @@ namespace Rendatro.Tests
             finally { listener.Stop(); }
         }
 
-        // L2: a stream the user closed stays closed when a later write faults it: the keep-open
+        // A stream the user closed stays closed when a later write faults it: the keep-open
         // timer (10 s) does not open it again.
         [Fact]
         public void TcpStream_ClosedByUserIsNotReopened()
@@ -96,7 +96,7 @@ namespace Rendatro.Tests
             finally { listener.Stop(); }
         }
 
-        // L2: a refused open faults the stream and reports the error.
+        // A refused open faults the stream and reports the error.
         [Fact]
         public void TcpStream_RefusedOpenFaults()
         {
@@ -111,7 +111,7 @@ namespace Rendatro.Tests
             Assert.Same(reported, stream.LastException);
         }
 
-        // L3, followed without a port (Mono cannot open a pty): the stream keeps the parsed
+        // Without a port (Mono cannot open a pty): the stream keeps the parsed
         // settings, a port that cannot be opened faults it, and a closed port refuses I/O.
         [Fact]
         public void SerialStream_MissingPortFaultsAndClosedPortRefusesIo()

@@ -12,7 +12,7 @@ namespace Rendatro.Tests
 {
     public class StreamingTests
     {
-        // L25: a frame built, parsed back from its bytes, answers a waiting context; a record goes through the serializer.
+        // A frame built, parsed back from its bytes, answers a waiting context; a record goes through the serializer.
         [Fact]
         public void RendatroFrame_RoundTripsAndAnswersContext()
         {

@@ -10,7 +10,7 @@ namespace Rendatro.Tests
 {
     public class StreamsTests
     {
-        // L1: a settings string is parsed into its settings and formatted back unchanged.
+        // A settings string is parsed into its settings and formatted back unchanged.
         [Fact]
         public void SettingsStrings_RoundTripThroughBuilder()
         {
@@ -30,7 +30,7 @@ namespace Rendatro.Tests
             Assert.Equal(serial.ToString(), ManagedStreamBuilder.Parse(ManagedStreamBuilder.GetString(serial, true)).ToString());
         }
 
-        // L2: a TcpStream opened to a loopback listener writes a line and reads the reply.
+        // A TcpStream opened to a loopback listener writes a line and reads the reply.
         [Fact]
         public void TcpStream_WritesLineAndReadsReply()
         {
