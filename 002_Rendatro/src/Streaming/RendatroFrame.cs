@@ -183,7 +183,7 @@ namespace Rendatro.Streaming
 
             byte[] contentBytes = ContentASCIIEncoding.GetBytes(content);
             // Only direction bytes 6 and 7 are accepted.
-            if (contentBytes[0] < 6 || contentBytes[0] > 7)
+            if (contentBytes[0] < (byte)FrameDirection.Request || contentBytes[0] > (byte)FrameDirection.Response)
                 throw new FrameException(FrameError.Direction, "content has incorrect Direction", "content");
 
             // Excludes the last four bytes (checksum digits and CRLF). Byte length is used, so
