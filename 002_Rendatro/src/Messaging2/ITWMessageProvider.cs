@@ -41,7 +41,7 @@ namespace Rendatro.Messaging2
 
         private static bool IsMatchCore(R3Message mReq, R3Message mRes)
         {
-            Boolean r = false;
+            Boolean matched = false;
 
             try {
                 // A message with only one data field throws here and is treated as no match.
@@ -58,8 +58,8 @@ namespace Rendatro.Messaging2
                 return false;
             }
 
-            // No command currently sets r, so every pair gives false.
-            return r;
+            // No command currently sets matched, so every pair gives false.
+            return matched;
         }
     }
 }
