@@ -140,11 +140,11 @@ namespace Rendatro.Messaging2
 								// Takes up to four bytes together with the start byte. The
 								// zero-length check below needs bytes 1 and 2, and the checksum is
 								// byte 3.
-								int temp = Math.Min(2 + 2, count);
-								System.Buffer.BlockCopy(data, offset, m_buffer, m_count, temp);
-								m_count += temp;
-								offset += temp;
-								count -= temp;
+								int headerBytes = Math.Min(2 + 2, count);
+								System.Buffer.BlockCopy(data, offset, m_buffer, m_count, headerBytes);
+								m_count += headerBytes;
+								offset += headerBytes;
+								count -= headerBytes;
 							}
 							else
 							{
@@ -164,11 +164,11 @@ namespace Rendatro.Messaging2
 						}
 						else
 						{
-							int temp = Math.Min(2 + 2 - m_count, count);
-							System.Buffer.BlockCopy(data, offset, m_buffer, m_count, temp);
-							m_count += temp;
-							offset += temp;
-							count -= temp;
+							int headerBytes = Math.Min(2 + 2 - m_count, count);
+							System.Buffer.BlockCopy(data, offset, m_buffer, m_count, headerBytes);
+							m_count += headerBytes;
+							offset += headerBytes;
+							count -= headerBytes;
 						}
 
 						// Once both length bytes are present, a zero length is rejected at once so
