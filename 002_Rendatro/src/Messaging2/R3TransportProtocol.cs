@@ -118,17 +118,17 @@ namespace Rendatro.Messaging2
             }
 
             // The bytes are copied, so the packet does not share the caller's array.
-            Byte[] m = packet.CopyBytesInternal(index, count);
+            Byte[] bytes = packet.CopyBytesInternal(index, count);
 
             // check if message is terminated
-            if (m[count - 2] != PACKET_TERMINATOR[0] || m[count - 1] != PACKET_TERMINATOR[1])
+            if (bytes[count - 2] != PACKET_TERMINATOR[0] || bytes[count - 1] != PACKET_TERMINATOR[1])
             {
                 exception = new PacketException(PacketErrors.PacketTrailerError, "Niezgodność wartości terminatora pakietu");
                 return false;
             }
 
             // The checksum is the two ASCII characters just before CRLF.
-            String xorString = Encoding.ASCII.GetString(m, count - 4, 2);
+            String xorString = Encoding.ASCII.GetString(bytes, count - 4, 2);
 
             // check if checksum is hex safe
             if (!HexConvert.IsHexSafe(xorString))
@@ -146,26 +146,26 @@ namespace Rendatro.Messaging2
                     return false;
                 }
 
-                result = new Packet(this, m, 0);
+                result = new Packet(this, bytes, 0);
                 return true;
             }
 
             // compare specified checksum against calculated
             // message is without terminator and checksum
-            if (HexConvert.ToByte(xorString) != MiscUtil.ComputeXOR(m, 0, count - 4))
+            if (HexConvert.ToByte(xorString) != MiscUtil.ComputeXOR(bytes, 0, count - 4))
             {
                 exception = new PacketException(PacketErrors.PacketChecksumError, "Niezgodność warości sumy kontrolnej pakietu");
                 return false;
             }
 
             // ensure no CRLF
-            if (-1 < m.IndexOfInternal(0, m.Length - 2, PACKET_TERMINATOR))
+            if (-1 < bytes.IndexOfInternal(0, bytes.Length - 2, PACKET_TERMINATOR))
             {
                 exception = new PacketException(PacketErrors.PacketContentRestriction, "Binaria pakietu nie mogą zawierać znaków zastrzeżonych: CRLF (0x0D0A)");
                 return false;
             }
 
-            result = new Packet(this, m, m.Length - 4);
+            result = new Packet(this, bytes, bytes.Length - 4);
             return true;
         }
 
