@@ -27,10 +27,10 @@ namespace Rendatro.Streaming
     public class RendatroFrame : IFrameContent, IResponseState
     {
         /// <summary>
-        /// Despite the name this is UTF-8, so non-ASCII field text takes several bytes and is
+        /// UTF-8, not ASCII, so non-ASCII field text takes several bytes and is
         /// included in the checksum as such.
         /// </summary>
-        public static readonly Encoding ContentASCIIEncoding = Encoding.UTF8;
+        public static readonly Encoding ContentEncoding = Encoding.UTF8;
         public const string SEPARATOR = "\t";
         public const string EndOfFrame = "\r\n";
 
@@ -82,7 +82,7 @@ namespace Rendatro.Streaming
             get
             {
                 if (contentBytes == null) { throw new FrameException(FrameError.ArgumentIsNull, null, "contentBytes"); }
-                return ContentASCIIEncoding.GetString(this.contentBytes);
+                return ContentEncoding.GetString(this.contentBytes);
             }
         }
 
@@ -127,12 +127,12 @@ namespace Rendatro.Streaming
             if (!frameContent.EndsWith(RendatroFrame.SEPARATOR))
                 frameContent += RendatroFrame.SEPARATOR;
 
-            byte[] contentEncoded = RendatroFrame.ContentASCIIEncoding.GetBytes(frameContent);
+            byte[] contentEncoded = RendatroFrame.ContentEncoding.GetBytes(frameContent);
 
             frame.checkSum = Rendatro.Utility.MiscUtil.ComputeXOR(contentEncoded);
             frameContent += frame.checkSum.ToHex() + RendatroFrame.EndOfFrame;
 
-            contentEncoded = ContentASCIIEncoding.GetBytes(frameContent);
+            contentEncoded = ContentEncoding.GetBytes(frameContent);
 
             return contentEncoded;                        
         }
@@ -145,7 +145,7 @@ namespace Rendatro.Streaming
             {
                 if (content==null || content.Length<1)
                 return null;
-                return Create(ContentASCIIEncoding.GetString(content));
+                return Create(ContentEncoding.GetString(content));
             }
             catch { throw; }
         }
@@ -165,7 +165,7 @@ namespace Rendatro.Streaming
         {
             if (content == null)
                 throw new FrameException(FrameError.ArgumentIsNull, null, "content");
-            return Create(ContentASCIIEncoding.GetString(content));
+            return Create(ContentEncoding.GetString(content));
         }
 
         public static RendatroFrame Create(string content)
@@ -181,7 +181,7 @@ namespace Rendatro.Streaming
             if (!content.EndsWith(RendatroFrame.EndOfFrame))
                 throw new FrameException(FrameError.EndOfFrame, "content has incorrect EndOfFrame", "content");
 
-            byte[] contentBytes = ContentASCIIEncoding.GetBytes(content);
+            byte[] contentBytes = ContentEncoding.GetBytes(content);
             // Only direction bytes 6 and 7 are accepted.
             if (contentBytes[0] < (byte)FrameDirection.Request || contentBytes[0] > (byte)FrameDirection.Response)
                 throw new FrameException(FrameError.Direction, "content has incorrect Direction", "content");
