@@ -10,7 +10,7 @@ namespace Rendatro.Tests
 {
     public class ConversionTests
     {
-        // L15: a decimal comma reads under a comma culture, the dot under any culture.
+        // A decimal comma reads under a comma culture, the dot under any culture.
         [Fact]
         public void ToDouble_ReadsCommaUnderCommaCultureAndDotAlways()
         {

@@ -38,7 +38,7 @@ namespace Rendatro.Tests
             Directory.Delete(folder, true);
         }
 
-        // L4: rows go in through named parameters and come back as a scalar, a reader and a table.
+        // Rows go in through named parameters and come back as a scalar, a reader and a table.
         [Fact]
         public void Executor_RunsParameterizedSqlOnSqlite()
         {
@@ -58,7 +58,7 @@ namespace Rendatro.Tests
             Assert.Equal(new object[] { "SI", "OT" }, new[] { table.Rows[0][0], table.Rows[1][0] });
         }
 
-        // L4: a DataSet loaded by the executor writes its edits back; failures come back inside
+        // A DataSet loaded by the executor writes its edits back; failures come back inside
         // DBNullable, a reader that fails closes its connection, and a missing connection string
         // stops every connection.
         [Fact]
@@ -85,7 +85,7 @@ namespace Rendatro.Tests
             Assert.IsType<NullReferenceException>(error);
         }
 
-        // L4: a built connection string reads as before for plain values and keeps a password
+        // A built connection string reads as before for plain values and keeps a password
         // with ';' in its own value.
         [Fact]
         public void BuildConnectionString_KeepsEachValue()

@@ -34,7 +34,7 @@ namespace Rendatro.Tests
             public DialogResult ShowDialog(Form dialog) => DialogResult.None;
         }
 
-        // L7: a property grid shows the stream builder's settings expanded, in their declared
+        // A property grid shows the stream builder's settings expanded, in their declared
         // order, and an edit made in the grid reaches the settings string.
         [Fact]
         public void PropertyGrid_EditsBuilderSettings()
@@ -62,7 +62,7 @@ namespace Rendatro.Tests
 
         static string Description(Type type) { return ((DescriptionAttribute)TypeDescriptor.GetAttributes(type)[typeof(DescriptionAttribute)]).Description; }
 
-        // L7: attributes added through the manager or a provider wrapper are seen by
+        // Attributes added through the manager or a provider wrapper are seen by
         // TypeDescriptor until their provider goes; an editor derived from another editor is found
         // as a UITypeEditor; a converter that is none is refused.
         [Fact]
@@ -85,7 +85,7 @@ namespace Rendatro.Tests
             Assert.Equal("", Description(typeof(Wrapped)));
         }
 
-        // L7: the flags editor checks the value's flags and returns what is checked, again on a
+        // The flags editor checks the value's flags and returns what is checked, again on a
         // second edit with the same list and for another [Flags] enum; a value of an enum without
         // [Flags] comes back as is.
         [Fact]

@@ -19,7 +19,7 @@ namespace Rendatro.Tests
             static T Zero<T>() { return default(T); }
         }
 
-        // L14: bind by the arguments' types, pick the right overload and invoke on the owner.
+        // Bind by the arguments' types, pick the right overload and invoke on the owner.
         [Fact]
         public void BindToMethod_PicksTheOverloadAndInvokesIt()
         {

@@ -33,7 +33,7 @@ namespace Rendatro.Tests
             public override string GetString(string id) { string s; return dictionary.Dictionary.TryGetValue(id, out s) ? s : id; }
         }
 
-        // L6: the active localizer, read from a dictionary file, translates display names, enum
+        // The active localizer, read from a dictionary file, translates display names, enum
         // and boolean values both ways, and a form's caption and controls (text boxes stay).
         [Fact]
         public void ActiveLocalizer_TranslatesAttributesConvertersAndForms()
@@ -66,7 +66,7 @@ namespace Rendatro.Tests
             finally { Localizer.Active = previous; }
         }
 
-        // L6: a missing file gives an empty dictionary; a value may hold " = "; a key asked for
+        // A missing file gives an empty dictionary; a value may hold " = "; a key asked for
         // but missing is added as its own value and written by Save.
         [Fact]
         public void LocaleDictionary_KeepsValuesAndSavesMissingKeys()

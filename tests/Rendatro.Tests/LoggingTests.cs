@@ -15,7 +15,7 @@ namespace Rendatro.Tests
             Assert.True(Task.Run(() => log.Stop()).Wait(5000), "Stop hung");
         }
 
-        // L9: entries go through the queue to the day's file on the dispatch thread; a stopped
+        // Entries go through the queue to the day's file on the dispatch thread; a stopped
         // logger drops entries and, started again, appends with a new writer.
         [Fact]
         public void FileLogger_WritesQueuedEntriesAndAgainAfterRestart()

@@ -12,7 +12,7 @@ namespace Rendatro.Tests
             public void DoubleClickAt(int y) { OnDoubleClick(new MouseEventArgs(MouseButtons.Left, 2, 10, y, 0)); }
         }
 
-        // L8: the panel paints its header gradient over a border; a double click on the header
+        // The panel paints its header gradient over a border; a double click on the header
         // collapses it to the header and another expands it to its size, which a Size set while
         // collapsed replaces; a double click below the header does nothing.
         [Fact]

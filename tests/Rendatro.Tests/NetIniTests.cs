@@ -16,7 +16,7 @@ namespace Rendatro.Tests
 
         string In(string name) { return Path.Combine(folder, name); }
 
-        // L5: a file is loaded, read typed whatever the case of its names, changed with Changed
+        // A file is loaded, read typed whatever the case of its names, changed with Changed
         // raised, saved and read back.
         [Fact]
         public void NetIni_LoadsGetsSetsAndSaves()
@@ -36,7 +36,7 @@ namespace Rendatro.Tests
             Assert.Equal(19200, new NetIni(In("a.ini")).Get<int>("Port", "Baud"));
         }
 
-        // L5: a missing file loads empty and saves nothing until it has a section; values with
+        // A missing file loads empty and saves nothing until it has a section; values with
         // '=', brackets or line breaks survive a save; SaveAs writes every section to the new
         // path and the source keeps its own; a value that does not convert gives the default.
         [Fact]

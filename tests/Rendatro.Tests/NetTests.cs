@@ -13,7 +13,7 @@ namespace Rendatro.Tests
     {
         static IPAddress Ip(string s) { return IPAddress.Parse(s); }
 
-        // L11: a header built field by field gives the known wire bytes (checksum B861), takes an
+        // A header built field by field gives the known wire bytes (checksum B861), takes an
         // option and parses back with its checksum verified.
         [Fact]
         public void IPHeader_BuildsWireBytesAndParsesThemBackWithOptions()
@@ -80,7 +80,7 @@ namespace Rendatro.Tests
             Assert.Throws<ArgumentException>(() => h.Options);
         }
 
-        // L12: subnet facts for a /25, which the mask check used to reject.
+        // Subnet facts for a /25, which the mask check used to reject.
         [Fact]
         public void SubNetInformation_DescribesANonOctetSubnet()
         {

@@ -10,7 +10,7 @@ namespace Rendatro.Tests
 {
     public class ThreadingTests
     {
-        // L10: a ThreadQueue with one active thread starts the next item only when the last one ended.
+        // A ThreadQueue with one active thread starts the next item only when the last one ended.
         [Fact]
         public void ThreadQueue_RunsQueuedWorkInOrderWithinTheActiveLimit()
         {
