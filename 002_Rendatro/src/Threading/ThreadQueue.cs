@@ -87,7 +87,7 @@ namespace Rendatro.Threading
       internal void Start(object manager)
       {
         ThreadQueue tQueue = (ThreadQueue)manager;
-        bool bool_started = false;
+        bool started = false;
         try
         {
 
@@ -98,7 +98,7 @@ namespace Rendatro.Threading
           // value when it checks the limit again.
           tQueue.ThreadStarted(this);
           tQueue.startWait.Set();
-          bool_started = true;
+          started = true;
 
           Thread.Join();
         }
@@ -107,7 +107,7 @@ namespace Rendatro.Threading
           exception = e;
           // If starting the worker failed, the dispatcher is still released so it does not wait
           // forever. The count is left alone because it was never raised.
-          if (!bool_started)
+          if (!started)
             tQueue.startWait.Set();
 
           Debug.Print("Controller.Start Exception: {0}", e.Message);
@@ -115,7 +115,7 @@ namespace Rendatro.Threading
         finally
         {
           // Decrements only when the increment happened, keeping ActiveThreads balanced.
-          if (bool_started)
+          if (started)
             tQueue.ThreadStopped(this);
         }
       }
