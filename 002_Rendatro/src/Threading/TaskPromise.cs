@@ -72,7 +72,7 @@ namespace Rendatro.Threading
                 _isWaiting = false;
                 // Reading Exception marks a fault as observed, so on .NET 4.0 the task's finalizer
                 // does not escalate it.
-                var i = PromisedTask.Exception;
+                var _ = PromisedTask.Exception;
             }
         }
 
