@@ -75,10 +75,10 @@ namespace Rendatro.Utility
 
         public static void ValidateNulls(params object[] args)
         {
-            foreach (var i in args)
+            foreach (var arg in args)
             {
                 // Stops at the first null; the exception carries no parameter name.
-                if (i == null)
+                if (arg == null)
                     throw new ArgumentNullException();
             }
         }
