@@ -89,9 +89,9 @@ namespace Rendatro.Localization
         {
             if (value != null && value is string)
             {
-                string result = (string)value;
+                string input = (string)value;
                 List<string> newValues = new List<string>();
-                foreach (var item in result.Split(new[] { ',' }))
+                foreach (var item in input.Split(new[] { ',' }))
                 {
                     // Skips the empty pieces left by ",," or by a trailing comma.
                     if (string.IsNullOrEmpty(item)) continue;
