@@ -108,49 +108,49 @@ namespace Rendatro.Localization
 		{
 			foreach (Control c in controls)
 			{					
-				Type _t = c.GetType();
+				Type type = c.GetType();
 				// The type is matched exactly, so a class derived from Button, Label or GroupBox
 				// falls through to the NotLocalized branch. Input and data controls are skipped
 				// completely, including their children.
-				if (_t.Equals(typeof(ProgressBar)))
+				if (type.Equals(typeof(ProgressBar)))
 				{
 					continue;
 				}
-				else if (_t.Equals(typeof(PictureBox)))
+				else if (type.Equals(typeof(PictureBox)))
 				{
 					continue;
 				}
-				else if (_t.Equals(typeof(TextBox)))
+				else if (type.Equals(typeof(TextBox)))
 				{
 					continue;
 				}
-				else if (_t.Equals(typeof(PropertyGrid)))
+				else if (type.Equals(typeof(PropertyGrid)))
 				{
 					continue;
 				}
-				else if (_t.Equals(typeof(DataGridView)))
+				else if (type.Equals(typeof(DataGridView)))
 				{
 					continue;
 				}
-				else if (_t.Equals(typeof(ComboBox)))
+				else if (type.Equals(typeof(ComboBox)))
 				{
 					continue;
 				}
-				else if (_t.Equals(typeof(Button)))
+				else if (type.Equals(typeof(Button)))
 				{
 					Localize(c as Button);
 				}
-				else if (_t.Equals(typeof(Label)))
+				else if (type.Equals(typeof(Label)))
 				{
 					Localize(c as Label);
 				}
-				else if (_t.Equals(typeof(GroupBox)))
+				else if (type.Equals(typeof(GroupBox)))
 				{
 					Localize(c as GroupBox);
 				}
 				else
 				{
-					Debug.Print("NotLocalized: {0}", _t);
+					Debug.Print("NotLocalized: {0}", type);
 				}
 				// The recursion runs for every control that is not skipped, including unknown
 				// types, so labels inside panels still get translated.
