@@ -121,14 +121,14 @@ namespace Rendatro.Dynamic
                 if (method.GetGenericArguments().Length != genericArguments.Length)
                     continue;
 
-                var m2 = method.MakeGenericMethod(genericArguments);
-                if (m2.GetParameters().Length != delegateParamTypes.Length) continue;
-                Type[] paramTypes = GetParameterTypes(m2.GetParameters());
+                var closedMethod = method.MakeGenericMethod(genericArguments);
+                if (closedMethod.GetParameters().Length != delegateParamTypes.Length) continue;
+                Type[] paramTypes = GetParameterTypes(closedMethod.GetParameters());
 
                 // A parameterless overload matches a delegate that takes no arguments.
                 if (IsTypeEquals(paramTypes, delegateParamTypes))
                 {
-                    return Delegate.CreateDelegate(delegateType, m2);
+                    return Delegate.CreateDelegate(delegateType, closedMethod);
                 }
             }
 
