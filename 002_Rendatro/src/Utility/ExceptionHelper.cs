@@ -177,7 +177,7 @@ namespace Rendatro.Utility
 
         public static void ThrowIfNull_ArgumentNullException( object param, string paramName ) 
         {
-            if ( (object)param == null ) 
+            if ( param == null ) 
                 throw new ArgumentNullException( paramName ); 
         }
 

@@ -33,7 +33,7 @@ namespace System.Data
         {
             if (v == null) return default(TDataRow);
             var row = v.Row as TDataRow;
-            if ((object)row == null) return default(TDataRow);
+            if (row == null) return default(TDataRow);
             return row;
         }
     }
