@@ -62,9 +62,7 @@ namespace Rendatro.Localization
 
             public override object CreateInstance(IServiceProvider provider, Type objectType, Type[] argTypes, object[] args)
             {
-                object result = base.CreateInstance(provider, objectType, argTypes, args);
-
-                return result;
+                return base.CreateInstance(provider, objectType, argTypes, args);
             }
 
             public override ICustomTypeDescriptor GetExtendedTypeDescriptor(object instance)

@@ -140,14 +140,12 @@ namespace Rendatro.Localization
 
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
-            StandardValuesCollection returnValue = base.GetStandardValues(context);
-            return returnValue;
+            return base.GetStandardValues(context);
         }
 
         public override bool IsValid(ITypeDescriptorContext context, object value)
         {
-            bool returnValue = base.IsValid(context, value);
-            return returnValue;
+            return base.IsValid(context, value);
         }
     }
 }
