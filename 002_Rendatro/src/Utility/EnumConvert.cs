@@ -59,9 +59,7 @@ namespace Rendatro.Utility
 
             // Enums implement IConvertible, so ChangeType yields the boxed underlying number, e.g.
             // a byte for a byte-based enum.
-            object value = Convert.ChangeType(enumValue, GetUnderlyingType());
-
-            return value;
+            return Convert.ChangeType(enumValue, GetUnderlyingType());
         }
 
         /// <summary>
@@ -74,8 +72,7 @@ namespace Rendatro.Utility
 
             // The cast unboxes, so TResult must be exactly the underlying type.
             // ToNumericValue<long> on an int-based enum throws InvalidCastException.
-            TResult value = (TResult)Convert.ChangeType(enumValue, GetUnderlyingType());
-            return value;
+            return (TResult)Convert.ChangeType(enumValue, GetUnderlyingType());
         }
 
         /// <summary>
@@ -88,8 +85,7 @@ namespace Rendatro.Utility
         {
             EnsureEnumTypeException();
 
-            string value = Convert.ChangeType(enumValue, GetUnderlyingType()).ToString();
-            return value;
+            return Convert.ChangeType(enumValue, GetUnderlyingType()).ToString();
         }
 
         /// <summary>
@@ -103,9 +99,7 @@ namespace Rendatro.Utility
             EnsureEnumTypeException();   
             // Flags combinations print as comma-separated names, and a value with no member prints
             // as its number.
-            string result = enumValue.ToString();
-
-            return result;
+            return enumValue.ToString();
         }
 
         /// <summary>

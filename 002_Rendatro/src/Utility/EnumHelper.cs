@@ -111,9 +111,7 @@ namespace Rendatro.Utility
 
             // A value counts as defined when every set bit belongs to some member. For example,
             // members 1, 2 and 4 give 7, so value 5 passes, 8 fails, and 0 always passes.
-            var result = (flagsVal & val) == val;
-
-            return result;
+            return (flagsVal & val) == val;
         }
 
     }

@@ -22,8 +22,7 @@ namespace Rendatro.Utility
         /// </summary>
         public static IPHostEntry GetHostEntryEx(string hostNameOrAddress)
         {
-            IPAddress address = IPAddress.Parse(hostNameOrAddress);
-            return GetHostEntryEx(address);
+            return GetHostEntryEx(IPAddress.Parse(hostNameOrAddress));
         }
 
         public static IPHostEntry GetHostEntryEx(this IPAddress address)
