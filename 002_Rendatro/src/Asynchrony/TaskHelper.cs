@@ -60,10 +60,8 @@ namespace Rendatro.Asynchrony
             lock(this)
             {
                 Cancellation = new CancellationTokenSource();
-                Action newEntry = null;
                 // Cancellation is read when the task runs, not when it is created.
-                newEntry = () => StartMethod(Cancellation.Token);
-                Task = new Task(newEntry, Cancellation.Token, options);
+                Task = new Task(() => StartMethod(Cancellation.Token), Cancellation.Token, options);
             }
         }
     }
