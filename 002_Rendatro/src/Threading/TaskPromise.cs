@@ -40,7 +40,7 @@ namespace Rendatro.Threading
         /// </summary>
         public bool Wait()
         {
-            return Wait(-1);
+            return Wait(Timeout.Infinite);
         }
 
         public bool Wait(int millisecondsTimeout)

@@ -59,7 +59,7 @@ namespace Rendatro.Threading
         public bool Wait()
         {
             // -1 means wait without a timeout.
-            return Wait(-1);
+            return Wait(Timeout.Infinite);
         }
 
         public bool Wait(int millisecondsTimeout)
