@@ -233,7 +233,7 @@ namespace Rendatro.Utility
 
         public static Boolean ValidateTcpPort(int port, bool throwIfInvalid = false)
         {
-            if(port >= 0 && port <= 65535) 
+            if(port >= IPEndPoint.MinPort && port <= IPEndPoint.MaxPort) 
                 return true;
 
             if (throwIfInvalid)
