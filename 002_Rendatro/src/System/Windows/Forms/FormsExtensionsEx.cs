@@ -16,9 +16,8 @@ namespace System.Windows.Forms
 
             DataRowView rv = (bs.Current as DataRowView);
             if (rv == null) return default(TDataRow);
-            DataRow row = rv.Row;
 
-            return (row as TDataRow);
+            return rv.Row as TDataRow;
         }
     }
 }
