@@ -175,7 +175,7 @@ namespace RDS.GUI
         }
 
         /// <summary>
-        /// The request and response classes of a command code (RDS.md, command table).
+        /// The request and response classes of a command code.
         /// </summary>
         internal static MessagesLink CreateLink(string cmd)
         {
