@@ -68,7 +68,7 @@ INSERT INTO Message VALUES (5, 1, 'SI', 'Weight', NULL, 'TXT', 1, 0), (6, 2, 'OT
         }
 
         [Fact]
-        public void P1_TreeFromDatabase()
+        public void TreeFromDatabase()
         {
             using (MainForm form = Open(Tree))
             {
@@ -101,7 +101,7 @@ INSERT INTO Message VALUES (5, 1, 'SI', 'Weight', NULL, 'TXT', 1, 0), (6, 2, 'OT
         }
 
         [Fact]
-        public void P2_SettingsGoIntoTheDialogAndComeBack()
+        public void SettingsGoIntoTheDialogAndComeBack()
         {
             using (MainForm form = Open(Tree))
             {
@@ -153,7 +153,7 @@ INSERT INTO Message VALUES (5, 1, 'SI', 'Weight', NULL, 'TXT', 1, 0), (6, 2, 'OT
         }
 
         [Fact]
-        public void P8_ProtocolProcedureOpensPdfAndSample()
+        public void ProtocolProcedureOpensPdfAndSample()
         {
             using (MainForm form = Open(Tree))
             {

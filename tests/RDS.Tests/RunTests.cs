@@ -102,7 +102,7 @@ namespace RDS.Tests
         }
 
         [Fact]
-        public void P3_ConnectAndDisconnect()
+        public void ConnectAndDisconnect()
         {
             using (var stub = new Stub(""))
             using (MainForm form = Connected(stub.Port))
@@ -115,7 +115,7 @@ namespace RDS.Tests
         }
 
         [Fact]
-        public void P4_EditedParameterIsSent()
+        public void EditedParameterIsSent()
         {
             using (var stub = new Stub(""))
             using (MainForm form = Connected(stub.Port))
@@ -130,7 +130,7 @@ namespace RDS.Tests
         }
 
         [Fact]
-        public void P5_RepliesParsed()
+        public void RepliesParsed()
         {
             using (var stub = new Stub("-1.2 1 2 3"))
             using (MainForm form = Connected(stub.Port))
@@ -157,7 +157,7 @@ namespace RDS.Tests
         }
 
         [Fact]
-        public void P6_ContinuousOutputUntilC0()
+        public void ContinuousOutputUntilC0()
         {
             using (var stub = new Stub(""))
             using (MainForm form = Connected(stub.Port))
@@ -174,7 +174,7 @@ namespace RDS.Tests
         }
 
         [Fact]
-        public void P7_SummaryAndLog()
+        public void SummaryAndLog()
         {
             using (var stub = new Stub(""))
             using (MainForm form = Connected(stub.Port))
