@@ -11,7 +11,7 @@ namespace RDS.Protocols
     public class ResponseOMICommonMessage : ResponseCommonMessage
     {
 
-        List<string> lst = new List<string>();
+        List<string> _WorkModes = new List<string>();
 
         [LocalizedDescription("Available working modes")]
         [LocalizedCategory("MESSAGE")]
@@ -19,7 +19,7 @@ namespace RDS.Protocols
         {
             get
             {
-                return lst;
+                return _WorkModes;
             }
         }
 
@@ -52,14 +52,14 @@ namespace RDS.Protocols
 
             // Reset before the state check so a failed reply shows no modes left from an earlier
             // one.
-            lst.Clear();
+            _WorkModes.Clear();
             _WorkModesList = null;
 
             if (ResponseState != CMPResponseState.Ok) return;
 
             for (int i = 1; i < s - 1; i++)
             {
-                lst.Add(frame[i]);
+                _WorkModes.Add(frame[i]);
                 _WorkModesList += frame[i] + "\r\n";
             }
         }
