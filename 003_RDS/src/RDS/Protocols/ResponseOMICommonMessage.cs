@@ -48,7 +48,7 @@ namespace RDS.Protocols
 
             Command = frame[0];
 
-            int s = frame.Length;
+            int lineCount = frame.Length;
 
             // Reset before the state check so a failed reply shows no modes left from an earlier
             // one.
@@ -57,7 +57,7 @@ namespace RDS.Protocols
 
             if (ResponseState != CMPResponseState.Ok) return;
 
-            for (int i = 1; i < s - 1; i++)
+            for (int i = 1; i < lineCount - 1; i++)
             {
                 _WorkModes.Add(frame[i]);
                 _WorkModesList += frame[i] + "\r\n";
