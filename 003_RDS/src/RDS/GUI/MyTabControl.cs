@@ -144,7 +144,7 @@ namespace RDS.GUI
 
             // The border is inset inside the tab bounds. For bounds (0,0,100,20) this gives
             // (2,2,97,17), so the outline spans pixels 2..99 by 2..19 and stays inside the tab.
-            Rectangle rrect = new Rectangle(tabRect.X + 2, tabRect.Y + 2, tabRect.Width - 3, tabRect.Height - 3);
+            Rectangle borderRect = new Rectangle(tabRect.X + 2, tabRect.Y + 2, tabRect.Width - 3, tabRect.Height - 3);
             // The gradient covers the whole tab and the border is drawn on top of it.
             // LinearGradientBrush throws for a rectangle with zero width or height.
             using (LinearGradientBrush brush = new LinearGradientBrush(tabRect, appear.GradientColor1, appear.GradientColor2, appear.GradientMode))
@@ -153,7 +153,7 @@ namespace RDS.GUI
             }
             using (Pen pen = new Pen(appear.BorderColor))
             {
-                g.DrawRectangle(pen, rrect);
+                g.DrawRectangle(pen, borderRect);
             }
 
 
