@@ -100,7 +100,7 @@ namespace RDS.GUI
             }
         }
 
-        void TabAppearance_PropChanged(MyTabPageProperties obj)
+        void TabAppearance_PropChanged(MyTabPageProperties properties)
         {
             Invalidate();
         }
