@@ -27,10 +27,10 @@ namespace RDS.Tests
         {
             string file = Path.Combine(Path.GetTempPath(), "rds-test-" + Guid.NewGuid().ToString("N") + ".db");
             string sql = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RDS.sql"));
-            using (var c = new SQLiteConnection("data source=" + file))
+            using (var connection = new SQLiteConnection("data source=" + file))
             {
-                c.Open();
-                new SQLiteCommand(sql.Substring(0, sql.IndexOf("INSERT")) + inserts, c).ExecuteNonQuery();
+                connection.Open();
+                new SQLiteCommand(sql.Substring(0, sql.IndexOf("INSERT")) + inserts, connection).ExecuteNonQuery();
             }
             RDS.Properties.Settings.Default.SetRDSConnectionString("data source=" + file);
             var form = new MainForm();
