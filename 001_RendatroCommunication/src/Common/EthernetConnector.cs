@@ -547,7 +547,7 @@ namespace Rendatro.Communication.Common
 
                 // The array is exactly bytesCount long. For example, 12 bytes received gives a
                 // 12-byte copy.
-                var bytes = new byte[bytesCount - 1 + 1];
+                var bytes = new byte[bytesCount];
 
                 Array.Copy(this._bufferReceived, bytes, bytesCount);
 

@@ -91,7 +91,7 @@ namespace Rendatro.Communication.Common
                         Thread.Sleep(10);
                         // Sized from BytesToRead after the pause. For example, 5 bytes seen and 8
                         // available by now gives 8.
-                        var bytes = new byte[this._serial.BytesToRead - 1 + 1];
+                        var bytes = new byte[this._serial.BytesToRead];
                         bytesCount = this._serial.Read(bytes, 0, bytes.Length);
                         Array.Resize(ref bytes, bytesCount);
                         bytesCount = 0;

@@ -52,7 +52,7 @@ namespace Rendatro.Communication.Plugins {
 			
 			// The array length equals the match count; for example, 3 matches give an array of
 			// length 3.
-			PluginFound[] founds = new PluginFound[checked(Plugins.Count - 1 + 1)];
+			PluginFound[] founds = new PluginFound[Plugins.Count];
 				if (Plugins.Count != 0) {
 					Plugins.CopyTo(founds);
 					return founds;
